@@ -1,0 +1,9 @@
+namespace elmeTia.Utilities.DynamicQueryCreator
+{
+    /// <summary>
+    /// Executer
+    /// </summary>
+    public class Cl_QueryExecuter
+    {
+    }
+}

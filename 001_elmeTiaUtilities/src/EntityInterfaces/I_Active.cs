@@ -1,0 +1,7 @@
+namespace elmeTia.Utilities.EntityInterfaces
+{
+    public interface I_Active
+    {
+        bool Active { get; set; }
+    }
+}

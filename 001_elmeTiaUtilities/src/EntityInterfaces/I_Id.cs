@@ -1,0 +1,7 @@
+namespace elmeTia.Utilities.EntityInterfaces
+{
+    public interface I_Id
+    {
+        int Id { get; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace elmeTia.Utilities.ExceptionHandler
+{
+    public interface I_HandleException
+    {
+        void HandleException(Exception vrpException);
+    }
+}

@@ -1,0 +1,8 @@
+namespace elmeTia.Utilities
+{
+    public interface I_ProgramName
+
+    {
+        string ProgramName { get; }
+    }
+}

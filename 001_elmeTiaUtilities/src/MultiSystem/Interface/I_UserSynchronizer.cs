@@ -1,0 +1,7 @@
+namespace elmeTia.Utilities.MultiSystem.Interface
+{
+    public interface I_UserSynchronizer
+    {
+        void SynchronizeUsers();
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using System.Text;
+using elmeTia.Utilities.NumberToTextConverter.TextRepresentation;
+
+namespace elmeTia.Utilities.NumberToTextConverter.DigitConverter
+{
+    public class Cl_TextDigitRepresentation : I_DigitConverter
+    {
+        /// <summary>
+        /// Converts digit to text representation .
+        /// </summary>
+        /// <param name="vrpNumber">Decimal number with digit to convert.</param>
+        /// <param name="vrpRepresentationOfNumbers">Reference to the text representation object that is used to return digit in given language.</param>
+        public string ConvertDigit(decimal vrpNumber, I_TextRepresentationOfNumbers vrpRepresentationOfNumbers)
+        {
+            //wyciągnięcie z decimala długości części ułamkowej
+            int vrlDigitCount = BitConverter.GetBytes(Decimal.GetBits(vrpNumber)[3])[2];
+            int vrlDigitPower = (int)Math.Pow(10, vrlDigitCount);
+
+            // w przypadku braku ułamka x % 1 == 0
+            int vrlDigit = (int)(vrlDigitPower * vrpNumber) % vrlDigitPower;
+
+            var vrlConversionAlghoritm = new Cl_NumberToTextConverter();
+
+            return vrlConversionAlghoritm.Convert(vrlDigit, vrpRepresentationOfNumbers); 
+        }
+    }
+}

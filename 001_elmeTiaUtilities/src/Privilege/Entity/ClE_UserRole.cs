@@ -1,0 +1,19 @@
+using System;
+using elmeTia.Utilities.EntityInterfaces;
+
+namespace elmeTia.Utilities.Privilege.Entity;
+
+public class ClE_UserRole : I_UserId
+{
+    public int Id { get; set; }
+    public int UserId { get; set; }
+    public int RoleId { get; set; }
+    public bool Active { get; set; }
+    public int UserIdInsert { get; set; }
+    public string UserNameInsert { get; set; }
+    public DateTime DateInsert { get; set; }
+    public int UserIdUpdate { get; set; }
+    public string UserNameUpdate { get; set; }
+    public DateTime DateUpdate { get; set; }
+    public int ProgramId { get; set; }
+}

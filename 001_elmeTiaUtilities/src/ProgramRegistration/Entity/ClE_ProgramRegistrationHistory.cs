@@ -1,0 +1,18 @@
+namespace elmeTia.Utilities.ProgramRegistration.Entity;
+
+public class ClE_ProgramRegistrationHistory
+{
+	public int Id { get; set; }
+
+	public int ProgramRegistrationId { get; set; }
+
+	public int ProgramId { get; set; }
+
+	public string ApplicationFrameVersion { get; set; }
+
+	public string ProgramName { get; set; }
+
+	public string ProgramVersion { get; set; }
+
+	public string License { get; set; }
+}

@@ -1,0 +1,9 @@
+namespace elmeTia.Utilities.Reflection
+{
+    public interface I_DictionaryType
+    {
+        int TypeValue { get; }
+
+        string TypeName { get; }
+    }
+}
