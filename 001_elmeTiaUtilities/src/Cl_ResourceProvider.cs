@@ -3,7 +3,6 @@
 using System.Reflection;
 using System.Resources;
 using System.Text;
-using elmeTia.Utilities.Resources;
 
 #endregion
 

@@ -1,7 +1,7 @@
 using System;
 
 
-namespace elmeTia.Utilities.Parameter
+namespace elmeTia.Utilities.Parameter.Obsolete
 {
 
     [Obsolete("1.0.1.3 - korzystać z elmeTia.Utilities.Cl_ParameterBase")]

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 
 
-namespace elmeTia.Utilities.Parameter
+namespace elmeTia.Utilities.Parameter.Obsolete
 {
 
     [Obsolete("1.0.1.3 - korzystać z elmeTia.Utilities.Cl_ParameterBase")]

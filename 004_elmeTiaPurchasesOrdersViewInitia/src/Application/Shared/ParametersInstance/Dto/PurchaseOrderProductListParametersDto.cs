@@ -1,0 +1,6 @@
+namespace elmeTia.PurchasesOrders.Application.Shared.ParametersInstance.Dto
+{
+    public class PurchaseOrderProductListParametersDto
+    {
+    }
+}

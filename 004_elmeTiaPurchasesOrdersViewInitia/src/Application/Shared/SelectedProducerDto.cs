@@ -1,0 +1,6 @@
+namespace elmeTia.PurchasesOrders.Application.Shared
+{
+    public class SelectedProducerDto
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace elmeTia.PurchasesOrders.View.ParametersInstance.Create.ViewModel
+{
+    public class SelectedProducer
+    {
+    }
+}

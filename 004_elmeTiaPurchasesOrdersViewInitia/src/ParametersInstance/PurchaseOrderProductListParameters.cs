@@ -1,0 +1,6 @@
+namespace elmeTia.PurchasesOrders.View.ParametersInstance
+{
+    public class PurchaseOrderProductListParameters
+    {
+    }
+}
