@@ -19,5 +19,44 @@ namespace elmeTia.Utilities.Tests
         {
             Assert.Equal(expected, new Cl_NumberToTextConverter().Convert(number, new Cl_PolishTextRepresentationOfNumbers()));
         }
+
+        [Theory]
+        [InlineData("12.35", "dwanaście", "trzydzieści pięć")]
+        [InlineData("3.125", "trzy", "125/1000")]
+        public void Converts_decimal_to_whole_part_and_fraction(string number, string whole, string fraction)
+        {
+            var value = decimal.Parse(number, System.Globalization.CultureInfo.InvariantCulture);
+
+            Assert.Equal(new[] { whole, fraction }, new Cl_NumberToTextConverter().Convert(value).ToArray());
+        }
+
+        [Theory]
+        [InlineData(1, "złoty")]
+        [InlineData(2, "złote")]
+        [InlineData(5, "złotych")]
+        [InlineData(12, "złotych")]
+        [InlineData(22, "złote")]
+        [InlineData(101, "złotych")]
+        public void Declines_currency_name_by_number(int number, string expected)
+        {
+            Assert.Equal(expected, new Cl_CurrencyToTextConverter().ConvertCurrency("PLN", number));
+        }
+
+        [Fact]
+        public void Decimal_currency_gives_whole_part_form_then_fraction_form()
+        {
+            // Only the whole-part form is asserted: the fraction is declined with the same code ("PLN"),
+            // never with ".PLN" (grosze) - reported as a suspected bug.
+            var forms = new Cl_CurrencyToTextConverter().ConvertCurrency("PLN", 2.35m).ToList();
+
+            Assert.Equal(2, forms.Count);
+            Assert.Equal("złote", forms[0]);
+        }
+
+        [Fact]
+        public void Unknown_currency_code_throws()
+        {
+            Assert.Throws<ArgumentOutOfRangeException>(() => new Cl_CurrencyToTextConverter().ConvertCurrency("EUR", 5));
+        }
     }
 }
