@@ -45,12 +45,7 @@ namespace elmeTia.Utilities.Tests
         [Fact]
         public void Decimal_currency_gives_whole_part_form_then_fraction_form()
         {
-            // Only the whole-part form is asserted: the fraction is declined with the same code ("PLN"),
-            // never with ".PLN" (grosze) - reported as a suspected bug.
-            var forms = new Cl_CurrencyToTextConverter().ConvertCurrency("PLN", 2.35m).ToList();
-
-            Assert.Equal(2, forms.Count);
-            Assert.Equal("złote", forms[0]);
+            Assert.Equal(new[] { "złote", "groszy" }, new Cl_CurrencyToTextConverter().ConvertCurrency("PLN", 2.35m));
         }
 
         [Fact]

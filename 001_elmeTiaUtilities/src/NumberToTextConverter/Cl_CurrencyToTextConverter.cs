@@ -85,7 +85,7 @@ namespace elmeTia.Utilities.NumberToTextConverter
             var vrlDigit = (int)(vrlDigitPower * vrpNumber) % vrlDigitPower;
 
             yield return ConvertCurrency(vrpCurrencyCode, vrlInt, vrpTextRepresentationOfCurrencyCode);
-            yield return ConvertCurrency(vrpCurrencyCode, vrlDigit, vrpTextRepresentationOfCurrencyCode);
+            yield return ConvertCurrency("." + vrpCurrencyCode, vrlDigit, vrpTextRepresentationOfCurrencyCode);
         }
 
         #endregion Class methods
