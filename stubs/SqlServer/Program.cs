@@ -31,7 +31,6 @@ sealed class Session
     readonly TcpClient client; readonly string dir; Stream net;
     readonly TdsWriter w = new();
     SqliteConnection db; Interp interp;
-    static readonly bool Trace = Environment.GetEnvironmentVariable("TDS_TRACE") == "1";
 
     public Session(TcpClient c, string d) { client = c; dir = d; }
 
@@ -44,7 +43,6 @@ sealed class Session
                 net = client.GetStream();
                 while (ReadMessage(out byte type, out byte status, out byte[] payload))
                 {
-                    if (Trace) Console.Error.WriteLine($"<< type {type} status {status} len {payload.Length}: {Convert.ToHexString(payload.AsSpan(0, Math.Min(payload.Length, 256)))}");
                     switch (type)
                     {
                         case 0x12: PreLogin(); break;

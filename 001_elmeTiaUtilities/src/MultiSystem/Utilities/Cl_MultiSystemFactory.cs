@@ -1,5 +1,3 @@
-using System;
-
 namespace elmeTia.Utilities.MultiSystem.Utilities
 {
     /// <summary>
@@ -19,11 +17,6 @@ namespace elmeTia.Utilities.MultiSystem.Utilities
         /// </summary>
         public string GetSystemName()
         {
-            if (!Enum.IsDefined(typeof(E_SystemType), vrcSystemType))
-            {
-                throw new ArgumentException("Nieznany system: " + vrcSystemType);
-            }
-
             return vrcSystemType.ToString();
         }
     }
