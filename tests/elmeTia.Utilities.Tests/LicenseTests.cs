@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using elmeTia.Utilities.License;
 using elmeTia.Utilities.MultiSystem.Utilities;
 using elmeTia.Utilities.Session.Interface;
@@ -77,6 +78,15 @@ namespace elmeTia.Utilities.Tests
                 File.Delete(vrlFile);
                 Cl_Connection.ConnectionString = vrlConnectionString;
             }
+        }
+
+        [Fact]
+        public void Licence_regex_gives_one_match_per_line_empty_lines_included()
+        {
+            var vrlLines = System.Text.RegularExpressions.Regex.Matches("PROGRAM_TESTOWY\r\n123-456-78-90\r\n\r\nFirma\nSp. z o.o.", Cl_Utilities.vrsLicenseRegex)
+                .Cast<System.Text.RegularExpressions.Match>().Select(m => m.Groups["linia"].Value);
+
+            Assert.Equal(new[] { "PROGRAM_TESTOWY", "123-456-78-90", "", "Firma", "Sp. z o.o." }, vrlLines);
         }
 
         [Fact]
