@@ -35,7 +35,7 @@ namespace elmeTia.Utilities
         /// Zmiana pliku licencji: użytkownik wybiera nowy plik, który jest ponownie weryfikowany.
         /// </summary>
         /// <param name="vrpConnect">Czy błędny NIP także ma kończyć się pytaniem o nowy plik</param>
-        /// <param name="vrpFirstRun">Czy jest to pierwsze uruchomienie programu</param>
+        /// <param name="vrpFirstRun">Pierwsze uruchomienie programu (nie zmienia przebiegu weryfikacji)</param>
         public E_LicenseVerification SwitchLicenseFile(bool vrpConnect, bool vrpFirstRun)
         {
             return SwitchLicenseFile(vrpConnect, vrpFirstRun, vrcCommon.ProgramName);
@@ -45,7 +45,7 @@ namespace elmeTia.Utilities
         /// Zmiana pliku licencji: użytkownik wybiera nowy plik, który jest ponownie weryfikowany.
         /// </summary>
         /// <param name="vrpConnect">Czy błędny NIP także ma kończyć się pytaniem o nowy plik</param>
-        /// <param name="vrpFirstRun">Czy jest to pierwsze uruchomienie programu</param>
+        /// <param name="vrpFirstRun">Pierwsze uruchomienie programu (nie zmienia przebiegu weryfikacji)</param>
         /// <param name="vrpProgramName">Nazwa programu pokazywana w oknie wyboru pliku</param>
         public E_LicenseVerification SwitchLicenseFile(bool vrpConnect, bool vrpFirstRun, string vrpProgramName)
         {
