@@ -72,9 +72,15 @@ namespace elmeTia.Utilities.Tests
         }
 
         [Fact]
-        public void Delete_query_deletes_by_key()
+        public void Delete_query_deletes_by_primary_key_that_is_not_an_identity()
         {
-            Assert.Equal("DELETE FROM dbo.Products WHERE (pr_id = @pr_id)", Builder.CreateDeleteByPrimaryQuery().CreateQuery());
+            // a table keyed by the ERP's product id: its key is no identity
+            var vrlBuilder = new Cl_DynamicQueryCreator<Product>("dbo.ProductNotes", "pn")
+                .AddColumn(p => p.Id, "pn_tw_id").AsPrimaryKey().EndCreateColumn()
+                .AddColumn(p => p.Note).EndCreateColumn()
+                .GetDynamicQuery();
+
+            Assert.Equal("DELETE FROM dbo.ProductNotes WHERE (pn_tw_id = @pn_tw_id)", vrlBuilder.CreateDeleteByPrimaryQuery().CreateQuery());
         }
 
         [Fact]

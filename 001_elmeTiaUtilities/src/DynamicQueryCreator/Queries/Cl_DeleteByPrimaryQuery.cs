@@ -60,7 +60,7 @@ namespace elmeTia.Utilities.DynamicQueryCreator.Queries
             
             vrlStringBuilder.AppendFormat("DELETE FROM {0} WHERE ", vrcQueryCreatorProperties.TableName);
 
-            vrlStringBuilder.Append(String.Join(" AND\r\n", vrcColumns.Where(c => c.IsIdentity).Select(c => $"({c.Name} = @{c.Name})")));
+            vrlStringBuilder.Append(String.Join(" AND\r\n", vrcColumns.Where(c => c.IsPrimaryKey).Select(c => $"({c.Name} = @{c.Name})")));
 
             return vrlStringBuilder.ToString();
         }
