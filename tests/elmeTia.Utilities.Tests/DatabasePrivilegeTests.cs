@@ -131,7 +131,7 @@ namespace elmeTia.Utilities.Tests
             var vrlGranted = new ClM_UserPrivilege().UserPrivilegeLoad(726).Where(p => p.Active && p.UserId == 7).Select(p => p.PrivilegeId).OrderBy(i => i);
             Assert.Equal(new[] { vrlEdit, vrlDelete }.OrderBy(i => i), vrlGranted);
             Assert.All(new ClM_Role().RoleLoad(726), r => Assert.False(r.Active));
-            Assert.All(new ClM_RolePrivilege().RolePrivilegeLoad(726), r => Assert.False(r.Active));
+            Assert.Equal(new[] { false, false }, new ClM_RolePrivilege().RolePrivilegeLoad(726).Select(r => r.Active));
             Assert.All(new ClM_UserRole().UserRoleLoad(726), r => Assert.False(r.Active));
             Assert.True(vrlPrivileges.HasPrivilege("DOC_DELETE", 7));
             Assert.False(vrlPrivileges.IsAdvanced());
@@ -156,8 +156,9 @@ namespace elmeTia.Utilities.Tests
             var vrlGroups = new ClM_PrivilegeGroup();
             var vrlGroup = new ClE_PrivilegeGroup { Name = "Raporty", ProgramId = 727 };
             vrlGroups.PrivilegeGroupSave(vrlGroup);
-            vrlGroup.Name = "Raporty sprzedaży";
-            vrlGroups.PrivilegeGroupSave(vrlGroup);
+            var vrlLoaded = vrlGroups.PrivilegeGroupLoad(727).Single();
+            vrlLoaded.Name = "Raporty sprzedaży";
+            vrlGroups.PrivilegeGroupSave(vrlLoaded);
             Assert.Equal(new[] { "Raporty sprzedaży" }, vrlGroups.PrivilegeGroupLoad(727).Select(g => g.Name));
             Assert.Equal(vrlGroup.Id, vrlGroups.PrivilegeGroupGet(vrlGroup.Id).Single().Id);
             vrlGroups.PrivilegeGroupDelete(vrlGroup);
