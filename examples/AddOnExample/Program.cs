@@ -72,6 +72,7 @@ namespace AddOnExample
 
             // 1. Connection, the ERP's tables and the library's AppFrame scripts.
             Cl_Connection.ConnectionString = vrlConnectionString;
+            Cl_Connection.ConnectionType = E_ConnectionType.SqlConnection;
             Cl_Connection.Connection = new SqlConnection(vrlConnectionString);
             Cl_Connection.Connection.Open();
             Console.WriteLine($"Connection: {Cl_Connection.Connection.State} to {Cl_Connection.Connection.DataSource}/{Cl_Connection.Connection.Database}");
@@ -126,6 +127,7 @@ namespace AddOnExample
             vrlSessions.DeleteSessions(vrlSession);
             Console.WriteLine($"Session ended, active sessions = {vrlSessions.GetActiveSessionsCount(ProgramId)}");
             Cl_Connection.DisposeConnection();
+            Console.WriteLine($"Connection: {Cl_Connection.Connection.State}");
             return 0;
         }
 
