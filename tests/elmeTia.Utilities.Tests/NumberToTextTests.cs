@@ -45,7 +45,7 @@ namespace elmeTia.Utilities.Tests
         [Fact]
         public void Decimal_currency_gives_whole_part_form_then_fraction_form()
         {
-            Assert.Equal(new[] { "złote", "groszy" }, new Cl_CurrencyToTextConverter().ConvertCurrency("PLN", 2.35m));
+            Assert.Equal(new[] { "dolary", "centy" }, new Cl_CurrencyToTextConverter().ConvertCurrency("USD", 22.52m));
         }
 
         [Fact]

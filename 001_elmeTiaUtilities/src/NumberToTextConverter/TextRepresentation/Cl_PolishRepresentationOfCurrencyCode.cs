@@ -16,6 +16,8 @@ namespace elmeTia.Utilities.NumberToTextConverter.TextRepresentation
             Currency.Add("RUB", new[] { "rubel", "ruble", "rubli" });
             Currency.Add("USD", new[] { "dolar", "dolary", "dolarów" });
             Currency.Add(".PLN", new[] { "grosz", "grosze", "groszy" });
+            Currency.Add(".RUB", new[] { "kopiejka", "kopiejki", "kopiejek" });
+            Currency.Add(".USD", new[] { "cent", "centy", "centów" });
         }
     }
 }
