@@ -28,8 +28,8 @@ sealed class Item { public string Name; public SqlType Type; public List<Tok> Ex
 
 sealed class Parser
 {
-    static readonly HashSet<string> StmtStart = new() { "SELECT", "INSERT", "UPDATE", "DELETE", "SET", "DECLARE", "IF", "ELSE", "WHILE", "BEGIN", "END",
-        "EXEC", "EXECUTE", "RETURN", "PRINT", "CREATE", "DROP", "ALTER", "TRUNCATE", "COMMIT", "ROLLBACK", "BREAK", "CONTINUE", "RAISERROR", "THROW", "USE", "GO" };
+    static readonly HashSet<string> StmtStart = new() { "SELECT", "INSERT", "UPDATE", "DELETE", "SET", "DECLARE", "IF", "ELSE", "BEGIN", "END",
+        "EXEC", "EXECUTE", "RETURN", "CREATE", "GO" };
     public readonly List<Tok> t; public int p; readonly string src;
 
     public Parser(string sql) { src = sql; t = Lex(sql); }
@@ -146,7 +146,7 @@ sealed class Parser
     /// <summary>End of the statement (or expression) starting at i: the next statement keyword outside parentheses and CASE.</summary>
     int ScanEnd(int i, string kind, bool stopAtComma = false)
     {
-        int depth = 0, cas = 0; bool allowSelect = kind == "INSERT", allowSet = kind == "UPDATE", allowDrop = kind == "ALTER";
+        int depth = 0, cas = 0; bool allowSelect = kind == "INSERT", allowSet = kind == "UPDATE";
         for (; i < t.Count; i++)
         {
             var k = t[i];
@@ -165,7 +165,6 @@ sealed class Parser
             {
                 if (u == "SELECT" && (allowSelect || (i > 0 && t[i - 1].U is "UNION" or "ALL" or "EXCEPT" or "INTERSECT"))) allowSelect = false;
                 else if (u == "SET" && allowSet) allowSet = false;
-                else if (u == "DROP" && allowDrop) allowDrop = false;
                 else return i;
             }
             if (u == "VALUES") allowSelect = false;
@@ -193,12 +192,6 @@ sealed class Parser
         switch (k.U)
         {
             case "BEGIN":
-                if (At("TRAN", 1) || At("TRANSACTION", 1))
-                {
-                    p += 2; s.Kind = "TRAN"; s.Name = "BEGIN";
-                    if (p < t.Count && t[p].K is TK.Word or TK.Var && !StmtStart.Contains(t[p].U)) p++;
-                    break;
-                }
                 if (At("TRY", 1) || At("CATCH", 1)) throw new SqlError(50000, $"Unsupported statement (TRY/CATCH): {Snip(start)}");
                 p++; s.Kind = "BLOCK"; s.Body = new();
                 while (true)
@@ -209,16 +202,13 @@ sealed class Parser
                     s.Body.Add(Stmt());
                 }
                 break;
-            case "IF": case "WHILE":
+            case "IF":
                 p++; s.T = Take(ScanEnd(p, "COND"));
                 if (s.T.Count == 0) throw Syntax(t, p);
                 s.Then = Stmt() ?? throw Syntax(t, p);
-                if (k.U == "IF")
-                {
-                    int save = p;
-                    while (p < t.Count && t[p].T == ";") p++;
-                    if (At("ELSE")) { p++; s.Else = Stmt() ?? throw Syntax(t, p); } else p = save;
-                }
+                int save = p;
+                while (p < t.Count && t[p].T == ";") p++;
+                if (At("ELSE")) { p++; s.Else = Stmt() ?? throw Syntax(t, p); } else p = save;
                 break;
             case "DECLARE":
                 p++; s.Items = new();
@@ -244,21 +234,12 @@ sealed class Parser
                 }
                 else { s.Kind = "OPTION"; p++; s.Name = p < t.Count ? t[p].U : ""; s.T = Take(ScanEnd(p, "OPTION")); }
                 break;
-            case "SELECT": case "INSERT": case "UPDATE": case "DELETE": case "TRUNCATE":
+            case "SELECT": case "INSERT": case "UPDATE": case "DELETE":
                 s.Kind = "SQL"; s.Name = k.U; s.T = Take(ScanEnd(p + 1, k.U));
                 break;
             case "EXEC": case "EXECUTE": Exec(s); break;
             case "RETURN": p++; s.T = Take(ScanEnd(p, "EXPR")); break;
-            case "PRINT": case "USE": p++; s.T = Take(ScanEnd(p, "EXPR")); s.Kind = "NOP"; break;
-            case "RAISERROR": case "THROW": p++; s.T = Take(ScanEnd(p, "EXPR")); break;
-            case "COMMIT": case "ROLLBACK":
-                p++; s.Kind = "TRAN"; s.Name = k.U;
-                if (At("TRAN") || At("TRANSACTION") || At("WORK")) p++;
-                if (p < t.Count && t[p].K is TK.Word or TK.Var && !StmtStart.Contains(t[p].U)) p++;
-                break;
-            case "BREAK": case "CONTINUE": p++; break;
-            case "CREATE": case "ALTER": Create(s); break;
-            case "DROP": s.T = Take(ScanEnd(p + 1, "DROP")); break;
+            case "CREATE": Create(s); break;
             default: throw new SqlError(50000, $"Unsupported statement: {Snip(start)}");
         }
         s.Text = src[t[start].Pos..t[p - 1].End];
@@ -303,21 +284,18 @@ sealed class Parser
 
     void Create(St s)
     {
-        bool alter = At("ALTER"); int q = p + 1; string mode = alter ? "ALTER" : "CREATE";
-        if (!alter && At("OR", 1) && At("ALTER", 2)) { mode = "OR ALTER"; q += 2; }
+        int q = p + 1;
         var what = q < t.Count ? t[q].U : "";
         if (what is "PROC" or "PROCEDURE")
         {
-            q++; s.Kind = "CREATEPROC"; s.Name = Name(t, ref q); s.Ret = mode;
+            q++; s.Kind = "CREATEPROC"; s.Name = Name(t, ref q);
             p = t.Count;   // the procedure is the rest of the batch; Stmt() keeps its text in s.Text
             return;
         }
-        if (!alter && what == "VIEW") { s.Kind = "CREATEVIEW"; s.T = Take(t.Count); return; }
-        if (!alter && what is "TABLE" or "INDEX" or "UNIQUE" or "CLUSTERED" or "NONCLUSTERED")
+        if (what is "TABLE" or "INDEX" or "UNIQUE" or "CLUSTERED" or "NONCLUSTERED")
         {
             s.Kind = what == "TABLE" ? "CREATETABLE" : "CREATEINDEX"; s.T = Take(ScanEnd(q, "CREATE")); return;
         }
-        if (alter && what == "TABLE") { s.Kind = "ALTERTABLE"; s.T = Take(ScanEnd(q, "ALTER")); return; }
         throw new SqlError(50000, $"Unsupported statement: {Snip(p)}");
     }
 
@@ -346,10 +324,10 @@ sealed class Parser
         return l;
     }
 
-    /// <summary>Parses a stored CREATE/ALTER PROCEDURE text.</summary>
+    /// <summary>Parses a stored CREATE PROCEDURE text.</summary>
     public ProcDef Procedure()
     {
-        while (p < t.Count && t[p].U is "CREATE" or "ALTER" or "OR" or "PROC" or "PROCEDURE") p++;
+        while (p < t.Count && t[p].U is "CREATE" or "PROC" or "PROCEDURE") p++;
         var def = new ProcDef { Name = Name(t, ref p) };
         if (p + 1 < t.Count && t[p].T == ";" && t[p + 1].K == TK.Num) p += 2;
         def.Params = Params();

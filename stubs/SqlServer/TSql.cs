@@ -8,7 +8,6 @@ sealed class Var { public SqlType Type; public object Value; }
 sealed class Scope { public readonly Dictionary<string, Var> V = new(StringComparer.OrdinalIgnoreCase); }
 sealed class Arg { public string Name; public object Value; public bool Output, IsDefault; public Var Target; public Item Param; }
 sealed class ReturnEx : Exception { public int Status; }
-sealed class LoopEx : Exception { public bool Break; }
 
 sealed partial class Interp
 {
@@ -27,22 +26,12 @@ sealed partial class Interp
         NonQuery("PRAGMA journal_mode=WAL");
         NonQuery("PRAGMA foreign_keys=ON");
         NonQuery("CREATE TABLE IF NOT EXISTS __procedures(name TEXT PRIMARY KEY COLLATE NOCASE, body TEXT NOT NULL)");
-        const string tables = "FROM main.sqlite_master WHERE type IN ('table','view') AND name NOT LIKE 'sqlite%' AND name <> '__procedures'";
+        const string tables = "FROM main.sqlite_master WHERE type = 'table' AND name NOT LIKE 'sqlite%' AND name <> '__procedures'";
         NonQuery($@"CREATE TEMP VIEW sysobjects AS
-            SELECT name COLLATE NOCASE AS name, rowid AS id, CASE type WHEN 'view' THEN 'V' ELSE 'U' END COLLATE NOCASE AS type,
-                   CASE type WHEN 'view' THEN 'V' ELSE 'U' END COLLATE NOCASE AS xtype, 1 AS uid {tables}
+            SELECT name COLLATE NOCASE AS name, rowid AS id, 'U' COLLATE NOCASE AS type, 'U' COLLATE NOCASE AS xtype, 1 AS uid {tables}
             UNION ALL SELECT name, 1000000 + rowid, 'P', 'P', 1 FROM main.__procedures");
         NonQuery($@"CREATE TEMP VIEW INFORMATION_SCHEMA_TABLES AS SELECT '{dbName.Replace("'", "''")}' AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA,
-            name COLLATE NOCASE AS TABLE_NAME, CASE type WHEN 'view' THEN 'VIEW' ELSE 'BASE TABLE' END AS TABLE_TYPE {tables}");
-        NonQuery(@"CREATE TEMP VIEW INFORMATION_SCHEMA_COLUMNS AS SELECT 'dbo' AS TABLE_SCHEMA, m.name COLLATE NOCASE AS TABLE_NAME,
-            c.name COLLATE NOCASE AS COLUMN_NAME, c.cid + 1 AS ORDINAL_POSITION, CASE c.""notnull"" WHEN 0 THEN 'YES' ELSE 'NO' END AS IS_NULLABLE,
-            lower(CASE WHEN instr(c.type, '(') > 0 THEN substr(c.type, 1, instr(c.type, '(') - 1) ELSE c.type END) AS DATA_TYPE
-            FROM main.sqlite_master m JOIN pragma_table_info(m.name) c WHERE m.type = 'table' AND m.name NOT LIKE 'sqlite%' AND m.name <> '__procedures'");
-        NonQuery("CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT 'dbo' AS ROUTINE_SCHEMA, name AS ROUTINE_NAME, 'PROCEDURE' AS ROUTINE_TYPE FROM main.__procedures");
-        NonQuery(@"CREATE TEMP VIEW sys_objects AS SELECT name, id AS object_id, type,
-            CASE type WHEN 'U' THEN 'USER_TABLE' WHEN 'V' THEN 'VIEW' ELSE 'SQL_STORED_PROCEDURE' END AS type_desc FROM sysobjects");
-        NonQuery("CREATE TEMP VIEW sys_tables AS SELECT name, id AS object_id FROM sysobjects WHERE type = 'U'");
-        NonQuery("CREATE TEMP VIEW sys_procedures AS SELECT name, id AS object_id FROM sysobjects WHERE type = 'P'");
+            name COLLATE NOCASE AS TABLE_NAME, 'BASE TABLE' AS TABLE_TYPE {tables}");
         Functions.Register(db);
     }
 
@@ -96,7 +85,7 @@ sealed partial class Interp
         {
             SqlError s => s,
             SqliteException s => MapSqlite(s),
-            ReturnEx or LoopEx => new SqlError(50000, "RETURN/BREAK outside of its block."),
+            ReturnEx => new SqlError(50000, "RETURN outside of its block."),
             _ => new SqlError(50000, e.Message),
         };
         if (e is not SqlError and not SqliteException) Console.Error.WriteLine(e);
@@ -131,14 +120,6 @@ sealed partial class Interp
             case "IF":
                 if (Cond(s.T, sc)) Exec(s.Then, sc); else if (s.Else != null) Exec(s.Else, sc);
                 break;
-            case "WHILE":
-                for (int guard = 0; Cond(s.T, sc); guard++)
-                {
-                    if (guard > 10_000_000) throw new SqlError(50000, "WHILE loop did not end.");
-                    try { Exec(s.Then, sc); } catch (LoopEx l) { if (l.Break) break; }
-                }
-                break;
-            case "BREAK": case "CONTINUE": throw new LoopEx { Break = s.Kind == "BREAK" };
             case "DECLARE":
                 foreach (var it in s.Items)
                 {
@@ -159,35 +140,9 @@ sealed partial class Interp
             case "EXECPROC": ExecProc(s, sc); break;
             case "RETURN":
                 throw new ReturnEx { Status = s.T.Count == 0 ? 0 : (int)((long?)Conv.To(Eval(s.T, sc), new SqlType(K.Int)) ?? 0) };
-            case "RAISERROR":
-                {
-                    int c = s.T.Count > 0 && s.T[0].T == "(" ? Parser.Match(s.T, 0) : throw Parser.Syntax(s.T, 0);
-                    var a = Parser.Split(s.T, 1, c).Select(x => Eval(x, sc)).ToList();
-                    var msg = Convert.ToString(a[0]) ?? ""; int k = 3;
-                    msg = Regex.Replace(msg, @"%[-+ 0#]*\d*[sdiu]", _ => k < a.Count ? Convert.ToString(a[k++]) : "");
-                    if (a.Count > 1 && Convert.ToInt64(a[1]) >= 11) throw new SqlError(50000, msg);
-                    break;
-                }
-            case "THROW":
-                {
-                    var a = Parser.Split(s.T, 0, s.T.Count).Select(x => Eval(x, sc)).ToList();
-                    if (a.Count < 2) throw new SqlError(50000, "Unsupported statement: THROW without arguments");
-                    throw new SqlError((int)Convert.ToInt64(a[0]), Convert.ToString(a[1]));
-                }
-            case "TRAN": Tran(s.Name); break;
             case "CREATEPROC": CreateProc(s); break;
             case "CREATETABLE": Ddl(CreateTable(s.T, sc)); break;
             case "CREATEINDEX": Ddl(CreateIndex(s.T, sc)); break;
-            case "CREATEVIEW":
-                {
-                    int i = 2; var name = Parser.Name(s.T, ref i);
-                    if (i >= s.T.Count || s.T[i].U != "AS") throw Parser.Syntax(s.T, i);
-                    Ddl($"CREATE VIEW {QId(name)} AS {Translate(s.T.GetRange(i + 1, s.T.Count - i - 1), sc, new())}");
-                    break;
-                }
-            case "ALTERTABLE": AlterTable(s.T, sc); break;
-            case "DROP": Drop(s.T); break;
-            case "NOP": break;
             default: throw new SqlError(50000, $"Unsupported statement: {s.Text}");
         }
     }
@@ -237,7 +192,6 @@ sealed partial class Interp
         if (s.Name == "SELECT") (toks, assign, hints) = SelectList(toks, sc);
         else if (s.Name == "INSERT" && toks.Count > 1 && toks[1].U != "INTO") toks = toks.Take(1).Append(Tok.Word("INTO")).Concat(toks.Skip(1)).ToList();
         else if (s.Name == "DELETE" && toks.Count > 1 && toks[1].U != "FROM") toks = toks.Take(1).Append(Tok.Word("FROM")).Concat(toks.Skip(1)).ToList();
-        else if (s.Name == "TRUNCATE") toks = new List<Tok> { Tok.Word("DELETE"), Tok.Word("FROM") }.Concat(toks.Skip(2)).ToList();
         var used = new HashSet<string>();
         using var cmd = Cmd(Translate(toks, sc, used), used, sc);
         using var r = cmd.ExecuteReader();
@@ -422,9 +376,8 @@ sealed partial class Interp
         c.Parameters.AddWithValue("@n", s.Name); c.Parameters.AddWithValue("@b", s.Text);
         c.CommandText = "SELECT count(*) FROM __procedures WHERE name = @n";
         bool exists = Convert.ToInt64(c.ExecuteScalar()) > 0;
-        if (s.Ret == "CREATE" && exists) throw new SqlError(2714, $"There is already an object named '{s.Name}' in the database.");
-        if (s.Ret == "ALTER" && !exists) throw new SqlError(208, $"Invalid object name '{s.Name}'.");
-        c.CommandText = lastSql = "INSERT OR REPLACE INTO __procedures(name, body) VALUES (@n, @b)";
+        if (exists) throw new SqlError(2714, $"There is already an object named '{s.Name}' in the database.");
+        c.CommandText = lastSql = "INSERT INTO __procedures(name, body) VALUES (@n, @b)";
         c.ExecuteNonQuery();
         WriteDone(0, 0);
     }

@@ -47,7 +47,7 @@ sealed partial class Interp
                 int c = Parser.Match(t, i + 1); E(k.T); E("(" + Sub(t, i + 3, c - 1, sc, used, dflt) + ")"); i = c; continue;
             }
             if (u == "DBO" && nx?.T == ".") { i++; continue; }
-            if (u is "INFORMATION_SCHEMA" or "SYS" && nx?.T == "." && i + 2 < b) { E(u + "_" + (t[i + 2].V ?? t[i + 2].T)); i += 2; continue; }
+            if (u == "INFORMATION_SCHEMA" && nx?.T == "." && i + 2 < b) { E(u + "_" + (t[i + 2].V ?? t[i + 2].T)); i += 2; continue; }
             if (u == "TOP" && i > a && t[i - 1].U is "SELECT" or "DISTINCT" or "ALL")
             {
                 string lim;
@@ -215,54 +215,6 @@ sealed partial class Interp
         if (i >= t.Count || t[i].T != "(") throw Parser.Syntax(t, i);
         int c = Parser.Match(t, i);
         return $"CREATE {(unique ? "UNIQUE " : "")}INDEX {QId(name)} ON {QId(table)} {Sub(t, i, c + 1, sc, new(), false)}";
-    }
-
-    void AlterTable(List<Tok> t, Scope sc)
-    {
-        int i = 2; var table = Parser.Name(t, ref i);
-        if (i < t.Count && t[i].U == "ADD" && !(i + 1 < t.Count && t[i + 1].U is "CONSTRAINT" or "PRIMARY" or "FOREIGN" or "UNIQUE" or "CHECK"))
-        {
-            string ident = null;
-            foreach (var col in Parser.Split(t, i + 1, t.Count)) Ddl($"ALTER TABLE {QId(table)} ADD COLUMN {ColumnDef(col, sc, ref ident)}");
-            return;
-        }
-        if (i + 1 < t.Count && t[i].U == "DROP" && t[i + 1].U == "COLUMN")
-        {
-            i += 2; foreach (var col in Parser.Split(t, i, t.Count)) Ddl($"ALTER TABLE {QId(table)} DROP COLUMN {QId(col[0].V ?? col[0].T)}");
-            return;
-        }
-        throw new SqlError(50000, $"Unsupported statement: {Text(t, 0, t.Count)}");
-    }
-
-    void Drop(List<Tok> t)
-    {
-        if (t.Count < 3) throw Parser.Syntax(t, t.Count);
-        var what = t[1].U; int i = 2; bool ifExists = false;
-        if (t[i].U == "IF" && i + 1 < t.Count && t[i + 1].U == "EXISTS") { ifExists = true; i += 2; }
-        foreach (var part in Parser.Split(t, i, t.Count))
-        {
-            int j = 0; var name = Parser.Name(part, ref j);
-            if (what is "PROC" or "PROCEDURE")
-            {
-                using var c = db.CreateCommand();
-                c.CommandText = lastSql = "DELETE FROM __procedures WHERE name = @n"; c.Parameters.AddWithValue("@n", name);
-                if (c.ExecuteNonQuery() == 0 && !ifExists) throw new SqlError(3701, $"Cannot drop the procedure '{name}', because it does not exist or you do not have permission.");
-                WriteDone(0, 0);
-            }
-            else if (what is "TABLE" or "VIEW" or "INDEX")
-            {
-                if (!ifExists)
-                {
-                    using var c = db.CreateCommand();
-                    c.CommandText = "SELECT count(*) FROM sqlite_master WHERE name = @n COLLATE NOCASE UNION ALL SELECT count(*) FROM sqlite_temp_master WHERE name = @n COLLATE NOCASE";
-                    c.Parameters.AddWithValue("@n", name);
-                    using var r = c.ExecuteReader(); long n = 0; while (r.Read()) n += r.GetInt64(0);
-                    if (n == 0) throw new SqlError(3701, $"Cannot drop the {what.ToLowerInvariant()} '{name}', because it does not exist or you do not have permission.");
-                }
-                Ddl($"DROP {what} IF EXISTS {QId(name)}");
-            }
-            else throw new SqlError(50000, $"Unsupported statement: {Text(t, 0, t.Count)}");
-        }
     }
 }
 
