@@ -23,6 +23,9 @@ namespace elmeTia.Utilities.Tests
         [Theory]
         [InlineData("12.35", "dwanaście", "trzydzieści pięć")]
         [InlineData("3.125", "trzy", "125/1000")]
+        [InlineData("25000000.35", "dwadzieścia pięć milionów", "trzydzieści pięć")]
+        [InlineData("25000000.125", "dwadzieścia pięć milionów", "125/1000")]
+        [InlineData("3.0000000000125", "trzy", "125/10000000000000")]
         public void Converts_decimal_to_whole_part_and_fraction(string number, string whole, string fraction)
         {
             var value = decimal.Parse(number, System.Globalization.CultureInfo.InvariantCulture);
@@ -42,10 +45,15 @@ namespace elmeTia.Utilities.Tests
             Assert.Equal(expected, new Cl_CurrencyToTextConverter().ConvertCurrency("PLN", number));
         }
 
-        [Fact]
-        public void Decimal_currency_gives_whole_part_form_then_fraction_form()
+        [Theory]
+        [InlineData("USD", "22.52", "dolary", "centy")]
+        [InlineData("PLN", "25000000.52", "złotych", "grosze")]
+        [InlineData("PLN", "3.0000000002", "złote", "grosze")]
+        public void Decimal_currency_gives_whole_part_form_then_fraction_form(string code, string number, string whole, string fraction)
         {
-            Assert.Equal(new[] { "dolary", "centy" }, new Cl_CurrencyToTextConverter().ConvertCurrency("USD", 22.52m));
+            var value = decimal.Parse(number, System.Globalization.CultureInfo.InvariantCulture);
+
+            Assert.Equal(new[] { whole, fraction }, new Cl_CurrencyToTextConverter().ConvertCurrency(code, value));
         }
 
         [Fact]

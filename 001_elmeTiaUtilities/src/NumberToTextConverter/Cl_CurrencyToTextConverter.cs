@@ -81,8 +81,8 @@ namespace elmeTia.Utilities.NumberToTextConverter
         {
             var vrlInt = (int)vrpNumber;
             var vrlDigitLength = vrpNumber.GetDigitLength();
-            var vrlDigitPower = (int)Math.Pow(10, vrlDigitLength);
-            var vrlDigit = (int)(vrlDigitPower * vrpNumber) % vrlDigitPower;
+            var vrlDigitPower = (decimal)Math.Pow(10, vrlDigitLength);
+            var vrlDigit = (int)(vrlDigitPower * (vrpNumber % 1));
 
             yield return ConvertCurrency(vrpCurrencyCode, vrlInt, vrpTextRepresentationOfCurrencyCode);
             yield return ConvertCurrency("." + vrpCurrencyCode, vrlDigit, vrpTextRepresentationOfCurrencyCode);

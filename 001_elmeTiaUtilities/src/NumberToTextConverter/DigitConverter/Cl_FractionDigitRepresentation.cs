@@ -15,11 +15,11 @@ namespace elmeTia.Utilities.NumberToTextConverter.DigitConverter
         {
             //wyciągnięcie z decimala długości części ułamkowej
             int vrlDigitCount = BitConverter.GetBytes(Decimal.GetBits(vrpNumber)[3])[2];
-            int vrlDigitPower = (int)Math.Pow(10, vrlDigitCount);
+            decimal vrlDigitPower = (decimal)Math.Pow(10, vrlDigitCount);
 
             if (vrlDigitCount > 0) //W przypadku braku cyfr na końcu nie będą one zwracane
             {
-                int vrlDigit = (int)(vrlDigitPower * vrpNumber) % vrlDigitPower;
+                decimal vrlDigit = decimal.Truncate(vrlDigitPower * (vrpNumber % 1));
                 return String.Format("{0}/{1}", vrlDigit, vrlDigitPower);
             }
 

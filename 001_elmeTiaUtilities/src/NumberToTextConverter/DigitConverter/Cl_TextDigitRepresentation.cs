@@ -15,10 +15,10 @@ namespace elmeTia.Utilities.NumberToTextConverter.DigitConverter
         {
             //wyciągnięcie z decimala długości części ułamkowej
             int vrlDigitCount = BitConverter.GetBytes(Decimal.GetBits(vrpNumber)[3])[2];
-            int vrlDigitPower = (int)Math.Pow(10, vrlDigitCount);
+            decimal vrlDigitPower = (decimal)Math.Pow(10, vrlDigitCount);
 
             // w przypadku braku ułamka x % 1 == 0
-            int vrlDigit = (int)(vrlDigitPower * vrpNumber) % vrlDigitPower;
+            int vrlDigit = (int)(vrlDigitPower * (vrpNumber % 1));
 
             var vrlConversionAlghoritm = new Cl_NumberToTextConverter();
 
