@@ -4,6 +4,8 @@ using System.Diagnostics;
 using System.Linq;
 using elmeTia.Utilities.MultiSystem.Utilities;
 using elmeTia.Utilities.Parameter;
+using elmeTia.Utilities.Parameter.Business;
+using elmeTia.Utilities.Parameter.Entity;
 using elmeTia.Utilities.Parameter.Utilities;
 using elmeTia.Utilities.ProgramRegistration;
 using elmeTia.Utilities.Session.Interface;
@@ -68,6 +70,7 @@ namespace elmeTia.Utilities.Tests
             vrlParameters["Printer"] = "HP";
             vrlParameters["Columns"] = "C";
             vrlParameters["Folder"] = @"D:\Eksport";
+            Assert.True(vrlParameters.AreParametersValid());
             vrlParameters.SaveParameters();
 
             var vrlRead = new JobParameters(701);
@@ -104,6 +107,36 @@ namespace elmeTia.Utilities.Tests
 
             Assert.Equal("C", new JobParameters(702)["Columns"]);
             Assert.Equal(1, vrcDb.Count("tb_par_Parameter WHERE pa_prid = 702 AND pa_name = 'Columns'"));
+        }
+
+        // The next version of the add-on keeps "Columns" for everybody.
+        class RetypedParameters : Cl_ParameterBase
+        {
+            public RetypedParameters(int vrpProgramId) : base(vrpProgramId) { }
+
+            protected override void Init() => InitParam("Columns", "A;B", E_DefaultValueType.Global);
+        }
+
+        [Fact]
+        public void A_parameter_initialized_with_another_type_takes_that_type()
+        {
+            new JobParameters(708).SaveParameters();
+
+            var vrlRetyped = new RetypedParameters(708);
+            vrlRetyped["Columns"] = "C";
+            vrlRetyped.SaveParameter("Columns");
+
+            Assert.Equal("C", new RetypedParameters(708)["Columns"]);
+            Assert.Equal(1, vrcDb.Count("tb_par_Parameter WHERE pa_prid = 708 AND pa_name = 'Columns' AND pa_type = 1"));
+        }
+
+        [Fact]
+        public void A_parameter_keeps_its_validation_rule()
+        {
+            var vrlManager = new ClM_Parameter();
+            vrlManager.UpdateParameter(new ClE_Parameter("Email", "a@b.pl", "", 709, 1, vrpValidationRule: "^.+@.+$"));
+
+            Assert.Equal("^.+@.+$", vrlManager.LoadParameter(0, 709, "Email").ValidationRule);
         }
 
         [Fact]

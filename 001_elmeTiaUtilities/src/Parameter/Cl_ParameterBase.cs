@@ -150,7 +150,7 @@ namespace elmeTia.Utilities.Parameter
 
       string tvpDefaultValue = vrpDefaultValue == null ? null : vrpDefaultValue.ToString();
 
-      KeyValuePair<ClE_Parameter, ClE_ParameterValue> tvpInitializedParam = this.vrcParameters.SingleOrDefault(p => p.Key.Name == vrpParamName && p.Key.ProgramId == this.vrcProgramId && p.Key.TypeEnum == vrpType);
+      KeyValuePair<ClE_Parameter, ClE_ParameterValue> tvpInitializedParam = this.vrcParameters.SingleOrDefault(p => p.Key.Name == vrpParamName && p.Key.ProgramId == this.vrcProgramId);
 
       if (tvpInitializedParam.Key == null)
       {
@@ -161,9 +161,11 @@ namespace elmeTia.Utilities.Parameter
       }
       else
       {
+        bool tvpTypeChanged = tvpInitializedParam.Key.TypeEnum != vrpType; //Parametr zapisany z innym typem przyjmuje typ z Init
+        tvpInitializedParam.Key.TypeEnum = vrpType;
         UpdateDefault(tvpInitializedParam.Key, tvpDefaultValue, vrpDescription);
         tvpInitializedParam.Key.AllowNullValue = vrpAllowNullParam;
-        if (tvpInitializedParam.Value == null)
+        if (tvpInitializedParam.Value == null || tvpTypeChanged)
         {
           this.vrcParameters[tvpInitializedParam.Key] = CreateDefaultValue(tvpInitializedParam.Key);
         }
@@ -327,12 +329,12 @@ namespace elmeTia.Utilities.Parameter
         this.ReloadParameters();
       }
 
-      if (this.vrcParameters.Any(p => p.Key.TypeEnum == E_DefaultValueType.Global && p.Key.DefaultValue == null)) //Brak wartości podstawowej dla parametrów typu Globalnego
+      if (this.vrcParameters.Any(p => p.Key.TypeEnum == E_DefaultValueType.Global && p.Key.DefaultValue == null && !p.Key.AllowNullValue)) //Brak wartości podstawowej dla parametrów typu Globalnego
       {
         return false;
       }
 
-      if (this.vrcParameters.Any(p => p.Key.TypeEnum == E_DefaultValueType.User && p.Value.Value == null)) //Brak wartości podstawowej dla parametrów typu Usera
+      if (this.vrcParameters.Any(p => p.Key.TypeEnum == E_DefaultValueType.User && p.Value.Value == null && !p.Key.AllowNullValue)) //Brak wartości podstawowej dla parametrów typu Usera
       {
         return false;
       }

@@ -211,7 +211,7 @@ namespace elmeTia.Utilities.Parameter.Business
             vrlSqlParameter6.Direction = ParameterDirection.Input;
             SqlParameter vrlSqlParameter7 = new SqlParameter("@pa_valuetype", SqlDbType.TinyInt);
             vrlSqlParameter7.Direction = ParameterDirection.Input;
-            SqlParameter vrlSqlParameter8 = new SqlParameter("@pa_validationrule", SqlDbType.TinyInt);
+            SqlParameter vrlSqlParameter8 = new SqlParameter("@pa_validationrule", SqlDbType.VarChar);
             vrlSqlParameter8.Direction = ParameterDirection.Input;
 
             vrlSqlCommand.Parameters.Add(vrlSqlParameter1);
