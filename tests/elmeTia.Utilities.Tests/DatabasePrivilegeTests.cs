@@ -124,6 +124,7 @@ namespace elmeTia.Utilities.Tests
             vrlPrivileges.ReloadPrivileges();
             int vrlEdit = PrivilegeId(vrlPrivileges, "DOC_EDIT"), vrlDelete = PrivilegeId(vrlPrivileges, "DOC_DELETE");
             GiveRole(726, 7, vrlEdit, vrlDelete);
+            GiveRole(726, 7, vrlDelete);
             new ClM_UserPrivilege().UserPrivilegeUpdate(new ClE_UserPrivilege { UserId = 7, PrivilegeId = vrlEdit, ProgramId = 726 });
 
             new Cl_RoleToPrivilegeMover(726).MoveRolesToPrivileges();
@@ -131,7 +132,7 @@ namespace elmeTia.Utilities.Tests
             var vrlGranted = new ClM_UserPrivilege().UserPrivilegeLoad(726).Where(p => p.Active && p.UserId == 7).Select(p => p.PrivilegeId).OrderBy(i => i);
             Assert.Equal(new[] { vrlEdit, vrlDelete }.OrderBy(i => i), vrlGranted);
             Assert.All(new ClM_Role().RoleLoad(726), r => Assert.False(r.Active));
-            Assert.Equal(new[] { false, false }, new ClM_RolePrivilege().RolePrivilegeLoad(726).Select(r => r.Active));
+            Assert.Equal(new[] { false, false, false }, new ClM_RolePrivilege().RolePrivilegeLoad(726).Select(r => r.Active));
             Assert.All(new ClM_UserRole().UserRoleLoad(726), r => Assert.False(r.Active));
             Assert.True(vrlPrivileges.HasPrivilege("DOC_DELETE", 7));
             Assert.False(vrlPrivileges.IsAdvanced());

@@ -77,6 +77,7 @@ public class Cl_RoleToPrivilegeMover
                     ProgramId = vrcProgramId
                 };
                 vrcUserPrivilegeManager.UserPrivilegeUpdate(vrlNewPrivilege);
+                vrlLoadedUserPrivileges = vrlLoadedUserPrivileges.Append(vrlNewPrivilege).ToArray();
             }
     }
 }
