@@ -16,6 +16,8 @@ namespace elmeTia.Utilities.Tests
 
             Assert.NotEqual(Plain, encrypted);
             Assert.Equal(Plain, Cl_DataEncryption.DecryptText(encrypted));
+            // its ciphertext begins with the bytes FE FF, a UTF-16 byte order mark
+            Assert.Equal("36252 zl", Cl_DataEncryption.DecryptText(Cl_DataEncryption.EncryptText("36252 zl")));
         }
 
         [Fact]

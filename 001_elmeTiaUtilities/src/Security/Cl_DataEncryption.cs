@@ -58,7 +58,7 @@ namespace elmeTia.Utilities.Security
 
             using (MemoryStream vrcMemoryStream = new MemoryStream(Encoding.GetEncoding(1250).GetBytes(vrpTextToEncrypt)))
             using (CryptoStream vrcCryptoStreamDES = new CryptoStream(vrcMemoryStream, vrcTripleDES.CreateEncryptor(vrcTripleDES.Key, vrcTripleDES.IV), CryptoStreamMode.Read))
-            using (StreamReader vrcStreamReader = new StreamReader(vrcCryptoStreamDES, Encoding.GetEncoding(1250)))
+            using (StreamReader vrcStreamReader = new StreamReader(vrcCryptoStreamDES, Encoding.GetEncoding(1250), false))
             {
                 vrValue = vrcStreamReader.ReadToEnd();
             }
