@@ -17,6 +17,7 @@ namespace elmeTia.Utilities
 
         private static SqlConnection vrsMultiThreadConnection;
         private static bool vrsUseNewConnectionInMultiThread;
+        private static readonly object vrsMultiThreadConnectionLock = new object();
 
         /// <summary>
         /// Pobierz obiekt SqlConnection
@@ -168,13 +169,16 @@ namespace elmeTia.Utilities
             {
                 if (vrsUseNewConnectionInMultiThread)
                 {
-                    if (vrsMultiThreadConnection == null)
+                    lock (vrsMultiThreadConnectionLock)
                     {
-                        vrsMultiThreadConnection = new SqlConnection(ConnectionString);
-                        vrsMultiThreadConnection.Open();
-                    }
+                        if (vrsMultiThreadConnection == null)
+                        {
+                            vrsMultiThreadConnection = new SqlConnection(ConnectionString);
+                            vrsMultiThreadConnection.Open();
+                        }
 
-                    return vrsMultiThreadConnection;
+                        return vrsMultiThreadConnection;
+                    }
                 }
 
                 return vrsConnection; 

@@ -28,10 +28,11 @@ namespace elmeTia.Utilities {
                 SqlCommand lrcCommand = new SqlCommand("select case when exists((select * from information_schema.tables where table_name = @TableName)) then 1 else 0 end");
                 lrcCommand.Parameters.AddWithValue("@TableName", (object)vrpTableName ?? DBNull.Value);
                 //wykonuję zapytanie
-                lrcCommand.Connection = new SqlConnection(vrcConnectionString);
-                lrcCommand.Connection.Open();
-                lbIsTable = (int)lrcCommand.ExecuteScalar() == 1 ? true : false;
-                lrcCommand.Connection.Close();
+                using (lrcCommand.Connection = new SqlConnection(vrcConnectionString)) {
+                    lrcCommand.Connection.Open();
+                    lbIsTable = (int)lrcCommand.ExecuteScalar() == 1 ? true : false;
+                    lrcCommand.Connection.Close();
+                }
             }
             catch { }
             //zwracam wartość flagi sprawdzającej istnienie tabeli
@@ -48,10 +49,11 @@ namespace elmeTia.Utilities {
                 var lrcCommand = new SqlCommand("select case when exists((select * from sysobjects where type='P' and name = @ProcedureName)) then 1 else 0 end");
                 lrcCommand.Parameters.AddWithValue("@ProcedureName", (object)vrpStoredProcedureName ?? DBNull.Value);
                 //wykonuję zapytanie
-                lrcCommand.Connection = new SqlConnection(vrcConnectionString);
-                lrcCommand.Connection.Open();
-                lbExists = (int)lrcCommand.ExecuteScalar() == 1;
-                lrcCommand.Connection.Close();
+                using (lrcCommand.Connection = new SqlConnection(vrcConnectionString)) {
+                    lrcCommand.Connection.Open();
+                    lbExists = (int)lrcCommand.ExecuteScalar() == 1;
+                    lrcCommand.Connection.Close();
+                }
             } catch { }
             //zwracam wartość flagi
             return lbExists;

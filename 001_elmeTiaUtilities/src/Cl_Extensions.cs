@@ -44,7 +44,7 @@ namespace elmeTia.Utilities
         public static TimeSpan Round(this TimeSpan vrpTimeSpan, int vrpPrecission)
         {
             if (vrpPrecission < 0)
-                throw new ArgumentOutOfRangeException("Wartość zaokrąglenia nie może być mniejsza od 0");
+                throw new ArgumentOutOfRangeException(nameof(vrpPrecission), "Wartość zaokrąglenia nie może być mniejsza od 0");
 
             if (vrpPrecission >= 7)
                 return vrpTimeSpan;

@@ -60,7 +60,7 @@ namespace elmeTia.Utilities
         public bool Question(string vrpMessage, MessageBoxIcon vrpIcon, E_WhitespaceCharacterType vrpWhitespaceCharAtEnd = E_WhitespaceCharacterType.QuestionMark)
         {
             DialogResult vrlResult = DialogResult.None;
-            string vrlQuestion = AddWhitespaceCharacterAtTheEnd(vrpMessage, E_WhitespaceCharacterType.QuestionMark);
+            string vrlQuestion = AddWhitespaceCharacterAtTheEnd(vrpMessage, vrpWhitespaceCharAtEnd);
 
             if (OwnerForm != null)
             {

@@ -41,7 +41,7 @@ namespace elmeTia.Utilities.DynamicQueryCreator
             Columns = new List<Cl_Column>();
 
             vrcColumnPrefix = vrpPrefix;
-            if (vrcColumnPrefix.Last() != '_')
+            if (vrcColumnPrefix.Length > 0 && vrcColumnPrefix.Last() != '_')
                 vrcColumnPrefix = vrcColumnPrefix + "_";
             
             if (!vrpIgnoreUserData && Cl_ProgramProperties.IsUserInitialized())

@@ -99,7 +99,7 @@ namespace elmeTia.Utilities.User.Business
             var UserList = new List<ClE_ElmeTiaUser>();
             ClE_ElmeTiaUser User = null;
 
-            var Command = new SqlCommand("sp_usr_UserLoad");
+            using var Command = new SqlCommand("sp_usr_UserLoad");
             Command.CommandType = CommandType.StoredProcedure;
 
             var ParameterId = new SqlParameter("@us_id", SqlDbType.Int);
