@@ -9,9 +9,18 @@ export ELMETIA_CONNECTION_STRING="Data Source=127.0.0.1,$port;Initial Catalog=el
 export MONO_EVENTLOG_TYPE="local:$work/eventlog"
 
 # the grid's print preview needs a printer: CUPS with its PDF printer
-pgrep -x cupsd >/dev/null || cupsd
-for _ in $(seq 1 50); do lpstat -r >/dev/null 2>&1 && break; sleep 0.2; done
-lpstat -p PDF >/dev/null 2>&1 || lpadmin -p PDF -v cups-pdf:/ -E -P /usr/share/ppd/cups-pdf/CUPS-PDF_opt.ppd
+# (lpstat -r exits 0 whether or not the scheduler runs: wait for its words; a cupsd that is still stopping, as when
+# the machine's earlier processes are ended, is waited out and cupsd started again; lpadmin is tried again while it starts)
+for _ in $(seq 1 50); do
+  lpstat -r 2>/dev/null | grep -qx "scheduler is running" && break
+  pgrep -x cupsd >/dev/null || cupsd
+  sleep 0.2
+done
+for _ in $(seq 1 10); do
+  lpstat -p PDF >/dev/null 2>&1 || lpadmin -p PDF -v cups-pdf:/ -E -P /usr/share/ppd/cups-pdf/CUPS-PDF_opt.ppd && break
+  sleep 1
+done
+lpstat -p PDF >/dev/null
 
 dotnet build stubs/SqlServer -v q -nologo
 dotnet build elmeTia.slnx -v q -nologo
