@@ -33,8 +33,7 @@ namespace elmeTia.Utilities
                 {
                     try
                     {
-                        DevExpress.XtraPrinting.TextExportOptions vrhExportOptions = new DevExpress.XtraPrinting.TextExportOptions(";");
-                        vrpGrid.ExportToText(vrlSciezka, vrhExportOptions);
+                        vrpGrid.ExportToText(vrlSciezka, new DevExpress.XtraPrinting.TextExportOptions(";"));
                         Cl_Message.Messages.Message("Eksport do pliku: " + vrlSciezka + " zakończył się powodzeniem.", E_WhitespaceCharacterType.Dot);
                     }
                     catch

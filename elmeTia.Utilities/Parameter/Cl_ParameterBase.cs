@@ -69,18 +69,18 @@ namespace elmeTia.Utilities.Parameter
     /// <param name="vrpProgramId">Id programu.</param>
     protected void UpdateOldParameters(int vrpProgramId)
     {
-      using (SqlCommand tvpCommand = new SqlCommand())
+      using (SqlCommand vrlCommand = new SqlCommand())
       {
-        Cl_DatabaseManager tvpDatabaseManager = new Cl_DatabaseManager();
-        if (!tvpDatabaseManager.IsTableExists("tb_prm_Parametr") || !tvpDatabaseManager.IsTableExists("tb_par_Parameter"))
+        Cl_DatabaseManager vrlDatabaseManager = new Cl_DatabaseManager();
+        if (!vrlDatabaseManager.IsTableExists("tb_prm_Parametr") || !vrlDatabaseManager.IsTableExists("tb_par_Parameter"))
         {
           return;
         }
 
-        tvpCommand.Connection = Cl_Connection.Connection;
-        tvpCommand.CommandText = string.Format(@"IF ((SELECT COUNT(*) FROM tb_par_Parameter WHERE pa_prid = {0}) = 0) BEGIN INSERT INTO tb_par_Parameter (pa_name, pa_defaultvalue, pa_desc, pa_prid, pa_type, pa_level, pa_us_idins, pa_usnameins, pa_dateins, pa_us_idupd, pa_usnameupd, pa_dateupd, pa_timestamp) SELECT pa_nazwa, pa_wartosc, ISNULL(pa_opis, ''), pa_prid, 1, 1, ISNULL(pa_uz_idins, 0), ISNULL(pa_uznazwains,''), ISNULL(pa_datains,GETDATE()), pa_uz_idupd, pa_uznazwaupd, pa_dataupd, GETDATE() FROM tb_prm_Parametr WHERE pa_prid = {0} END", vrpProgramId);
+        vrlCommand.Connection = Cl_Connection.Connection;
+        vrlCommand.CommandText = string.Format(@"IF ((SELECT COUNT(*) FROM tb_par_Parameter WHERE pa_prid = {0}) = 0) BEGIN INSERT INTO tb_par_Parameter (pa_name, pa_defaultvalue, pa_desc, pa_prid, pa_type, pa_level, pa_us_idins, pa_usnameins, pa_dateins, pa_us_idupd, pa_usnameupd, pa_dateupd, pa_timestamp) SELECT pa_nazwa, pa_wartosc, ISNULL(pa_opis, ''), pa_prid, 1, 1, ISNULL(pa_uz_idins, 0), ISNULL(pa_uznazwains,''), ISNULL(pa_datains,GETDATE()), pa_uz_idupd, pa_uznazwaupd, pa_dataupd, GETDATE() FROM tb_prm_Parametr WHERE pa_prid = {0} END", vrpProgramId);
 
-        tvpCommand.ExecuteNonQuery();
+        vrlCommand.ExecuteNonQuery();
       }
     }
 
@@ -92,13 +92,13 @@ namespace elmeTia.Utilities.Parameter
       this.vrcParameters = new Dictionary<ClE_Parameter, ClE_ParameterValue>();
       this.vrcInitializedParameters.Clear();
 
-      ClM_Parameter tvpBusinessLayer = new ClM_Parameter(this.vrcUserId, this.vrcUserName);
+      ClM_Parameter vrlBusinessLayer = new ClM_Parameter(this.vrcUserId, this.vrcUserName);
 
-      List<ClE_Parameter> tvpDefaultParams = tvpBusinessLayer.LoadParameters(0, this.vrcProgramId, string.Empty).ToList();
+      List<ClE_Parameter> vrlDefaultParams = vrlBusinessLayer.LoadParameters(0, this.vrcProgramId, string.Empty).ToList();
 
-      foreach (ClE_Parameter tvpDefaultParam in tvpDefaultParams)
+      foreach (ClE_Parameter vrlDefaultParam in vrlDefaultParams)
       {
-        this.vrcParameters.Add(tvpDefaultParam, LoadParam(tvpDefaultParam));
+        this.vrcParameters.Add(vrlDefaultParam, LoadParam(vrlDefaultParam));
       }
 
       Init();
@@ -116,18 +116,18 @@ namespace elmeTia.Utilities.Parameter
 
     private ClE_ParameterValue LoadParam(ClE_Parameter vrpDefaultParam)
     {
-      ClM_ParameterValue tvpValBusinessLayer = new ClM_ParameterValue();
+      ClM_ParameterValue vrlValBusinessLayer = new ClM_ParameterValue();
 
       switch (vrpDefaultParam.TypeEnum)
       {
         case E_DefaultValueType.Global:
           return null;
         case E_DefaultValueType.User:
-          return tvpValBusinessLayer.LoadParameter(0, vrpDefaultParam.Id, this.vrcUserId, string.Empty);
+          return vrlValBusinessLayer.LoadParameter(0, vrpDefaultParam.Id, this.vrcUserId, string.Empty);
         case E_DefaultValueType.Workstation:
-          return tvpValBusinessLayer.LoadParameter(0, vrpDefaultParam.Id, 0, Cl_WorkstationGetter.GetWorkstationName());
+          return vrlValBusinessLayer.LoadParameter(0, vrpDefaultParam.Id, 0, Cl_WorkstationGetter.GetWorkstationName());
         case E_DefaultValueType.UserWorkstation:
-          return tvpValBusinessLayer.LoadParameter(0, vrpDefaultParam.Id, this.vrcUserId, Cl_WorkstationGetter.GetWorkstationName());
+          return vrlValBusinessLayer.LoadParameter(0, vrpDefaultParam.Id, this.vrcUserId, Cl_WorkstationGetter.GetWorkstationName());
         default:
           throw new ArgumentException("Nieprawidłowy typ");
       }
@@ -148,26 +148,26 @@ namespace elmeTia.Utilities.Parameter
         this.ReloadParameters();
       }
 
-      string tvpDefaultValue = vrpDefaultValue == null ? null : vrpDefaultValue.ToString();
+      string vrlDefaultValue = vrpDefaultValue == null ? null : vrpDefaultValue.ToString();
 
-      KeyValuePair<ClE_Parameter, ClE_ParameterValue> tvpInitializedParam = this.vrcParameters.SingleOrDefault(p => p.Key.Name == vrpParamName && p.Key.ProgramId == this.vrcProgramId);
+      KeyValuePair<ClE_Parameter, ClE_ParameterValue> vrlInitializedParam = this.vrcParameters.SingleOrDefault(p => p.Key.Name == vrpParamName && p.Key.ProgramId == this.vrcProgramId);
 
-      if (tvpInitializedParam.Key == null)
+      if (vrlInitializedParam.Key == null)
       {
-        ClE_Parameter tvpDefaultParam = CreateDefault(vrpParamName, tvpDefaultValue, vrpType, vrpDescription, vrpAllowNullParam);
-        ClE_ParameterValue tvpDefaultParamValue = CreateDefaultValue(tvpDefaultParam);
+        ClE_Parameter vrlDefaultParam = CreateDefault(vrpParamName, vrlDefaultValue, vrpType, vrpDescription, vrpAllowNullParam);
+        ClE_ParameterValue vrlDefaultParamValue = CreateDefaultValue(vrlDefaultParam);
 
-        this.vrcParameters.Add(tvpDefaultParam, tvpDefaultParamValue);
+        this.vrcParameters.Add(vrlDefaultParam, vrlDefaultParamValue);
       }
       else
       {
-        bool tvpTypeChanged = tvpInitializedParam.Key.TypeEnum != vrpType; //Parametr zapisany z innym typem przyjmuje typ z Init
-        tvpInitializedParam.Key.TypeEnum = vrpType;
-        UpdateDefault(tvpInitializedParam.Key, tvpDefaultValue, vrpDescription);
-        tvpInitializedParam.Key.AllowNullValue = vrpAllowNullParam;
-        if (tvpInitializedParam.Value == null || tvpTypeChanged)
+        bool vrlTypeChanged = vrlInitializedParam.Key.TypeEnum != vrpType; //Parametr zapisany z innym typem przyjmuje typ z Init
+        vrlInitializedParam.Key.TypeEnum = vrpType;
+        UpdateDefault(vrlInitializedParam.Key, vrlDefaultValue, vrpDescription);
+        vrlInitializedParam.Key.AllowNullValue = vrpAllowNullParam;
+        if (vrlInitializedParam.Value == null || vrlTypeChanged)
         {
-          this.vrcParameters[tvpInitializedParam.Key] = CreateDefaultValue(tvpInitializedParam.Key);
+          this.vrcParameters[vrlInitializedParam.Key] = CreateDefaultValue(vrlInitializedParam.Key);
         }
       }
 
@@ -222,30 +222,30 @@ namespace elmeTia.Utilities.Parameter
 
     private ClE_ParameterValue CreateDefaultValue(ClE_Parameter vrpDefaultParameter)
     {
-      ClE_ParameterValue tvpParameterValue = new ClE_ParameterValue();
+      ClE_ParameterValue vrlParameterValue = new ClE_ParameterValue();
 
-      tvpParameterValue.Value = vrpDefaultParameter.DefaultValue;
-      tvpParameterValue.Workstation = string.Empty;
+      vrlParameterValue.Value = vrpDefaultParameter.DefaultValue;
+      vrlParameterValue.Workstation = string.Empty;
 
       switch (vrpDefaultParameter.TypeEnum)
       {
         case E_DefaultValueType.Global:
           return null;
         case E_DefaultValueType.User:
-          tvpParameterValue.UserId = this.vrcUserId;
+          vrlParameterValue.UserId = this.vrcUserId;
           break;
         case E_DefaultValueType.Workstation:
-          tvpParameterValue.Workstation = Cl_WorkstationGetter.GetWorkstationName();
+          vrlParameterValue.Workstation = Cl_WorkstationGetter.GetWorkstationName();
           break;
         case E_DefaultValueType.UserWorkstation:
-          tvpParameterValue.UserId = this.vrcUserId;
-          tvpParameterValue.Workstation = Cl_WorkstationGetter.GetWorkstationName();
+          vrlParameterValue.UserId = this.vrcUserId;
+          vrlParameterValue.Workstation = Cl_WorkstationGetter.GetWorkstationName();
           break;
         default:
           throw new ArgumentException("Nieprawidłowy typ");
       }
 
-      return tvpParameterValue;
+      return vrlParameterValue;
     }
 
     /// <summary>
@@ -253,30 +253,30 @@ namespace elmeTia.Utilities.Parameter
     /// </summary>
     public virtual void SaveParameters()
     {
-      IEnumerable<string> tvpNonValidParameters = this.GetNonValidParameters();
+      IEnumerable<string> vrlNonValidParameters = this.GetNonValidParameters();
 
-      if (tvpNonValidParameters.Any())
+      if (vrlNonValidParameters.Any())
       {
-        throw new InvalidOperationException("Nie można zapisać nieprawidłowo wypełnionych parametrów." + Environment.NewLine + string.Join(Environment.NewLine, tvpNonValidParameters.ToArray()));
+        throw new InvalidOperationException("Nie można zapisać nieprawidłowo wypełnionych parametrów." + Environment.NewLine + string.Join(Environment.NewLine, vrlNonValidParameters.ToArray()));
       }
 
-      ClM_Parameter tvpParBusiness = new ClM_Parameter(this.vrcUserId, this.vrcUserName);
-      ClM_ParameterValue tvpValBusiness = new ClM_ParameterValue();
+      ClM_Parameter vrlParBusiness = new ClM_Parameter(this.vrcUserId, this.vrcUserName);
+      ClM_ParameterValue vrlValBusiness = new ClM_ParameterValue();
 
-      using (TransactionScope tvpScope = new TransactionScope())
+      using (TransactionScope vrlScope = new TransactionScope())
       {
         foreach (KeyValuePair<ClE_Parameter, ClE_ParameterValue> vrlParameter in this.vrcParameters)
         {
-          tvpParBusiness.UpdateParameter(vrlParameter.Key);
+          vrlParBusiness.UpdateParameter(vrlParameter.Key);
 
           if (vrlParameter.Value != null)
           {
             vrlParameter.Value.ParameterId = vrlParameter.Key.Id;
-            tvpValBusiness.UpdateParameter(vrlParameter.Value);
+            vrlValBusiness.UpdateParameter(vrlParameter.Value);
           }
         }
 
-        tvpScope.Complete();
+        vrlScope.Complete();
       }
     }
 
@@ -301,21 +301,21 @@ namespace elmeTia.Utilities.Parameter
         throw new InvalidOperationException("Nie można zapisać nieprawidłowo wypełnionego parametru: " + vrpParameterName);
       }
 
-      ClM_Parameter tvpParBusiness = new ClM_Parameter(this.vrcUserId, this.vrcUserName);
-      ClM_ParameterValue tvpValBusiness = new ClM_ParameterValue();
+      ClM_Parameter vrlParBusiness = new ClM_Parameter(this.vrcUserId, this.vrcUserName);
+      ClM_ParameterValue vrlValBusiness = new ClM_ParameterValue();
 
-      using (TransactionScope tvpScope = new TransactionScope())
+      using (TransactionScope vrlScope = new TransactionScope())
       {
         KeyValuePair<ClE_Parameter, ClE_ParameterValue> vrlParameterToUpdate = this.vrcParameters.Single(p => p.Key.Name == vrpParameterName);
 
-        tvpParBusiness.UpdateParameter(vrlParameterToUpdate.Key);
+        vrlParBusiness.UpdateParameter(vrlParameterToUpdate.Key);
         if (vrlParameterToUpdate.Value != null)
         {
           vrlParameterToUpdate.Value.ParameterId = vrlParameterToUpdate.Key.Id;
-          tvpValBusiness.UpdateParameter(vrlParameterToUpdate.Value);
+          vrlValBusiness.UpdateParameter(vrlParameterToUpdate.Value);
         }
 
-        tvpScope.Complete();
+        vrlScope.Complete();
       }
     }
 
@@ -361,31 +361,31 @@ namespace elmeTia.Utilities.Parameter
     {
       get
       {
-        KeyValuePair<ClE_Parameter, ClE_ParameterValue> tvpParameter = this.FindParameter(vrpParameterName);
+        KeyValuePair<ClE_Parameter, ClE_ParameterValue> vrlParameter = this.FindParameter(vrpParameterName);
 
-        if (tvpParameter.Key.TypeEnum == E_DefaultValueType.Global)
+        if (vrlParameter.Key.TypeEnum == E_DefaultValueType.Global)
         {
-          return tvpParameter.Key.DefaultValue;
+          return vrlParameter.Key.DefaultValue;
         }
         else
         {
-          return tvpParameter.Value.Value;
+          return vrlParameter.Value.Value;
 
         }
       }
       set
       {
-        string tvpValue = value == null ? null : value.ToString();
+        string vrlValue = value == null ? null : value.ToString();
 
-        KeyValuePair<ClE_Parameter, ClE_ParameterValue> tvpParameter = this.FindParameter(vrpParameterName);
+        KeyValuePair<ClE_Parameter, ClE_ParameterValue> vrlParameter = this.FindParameter(vrpParameterName);
 
-        if (tvpParameter.Key.TypeEnum == E_DefaultValueType.Global)
+        if (vrlParameter.Key.TypeEnum == E_DefaultValueType.Global)
         {
-          tvpParameter.Key.DefaultValue = tvpValue;
+          vrlParameter.Key.DefaultValue = vrlValue;
         }
         else
         {
-          tvpParameter.Value.Value = tvpValue;
+          vrlParameter.Value.Value = vrlValue;
         }
       }
     }
@@ -397,14 +397,14 @@ namespace elmeTia.Utilities.Parameter
         this.ReloadParameters();
       }
 
-      KeyValuePair<ClE_Parameter, ClE_ParameterValue> tvpParameter = this.vrcParameters.SingleOrDefault(p => p.Key.Name == vrpParameterName);
+      KeyValuePair<ClE_Parameter, ClE_ParameterValue> vrlParameter = this.vrcParameters.SingleOrDefault(p => p.Key.Name == vrpParameterName);
 
-      if (tvpParameter.Key == null)
+      if (vrlParameter.Key == null)
       {
         throw new ArgumentException("Podana nazwa parametru nie istnieje. Stwórz go poprzez metodę InitParam.");
       }
 
-      return tvpParameter;
+      return vrlParameter;
     }
   }
 }

@@ -72,21 +72,21 @@ namespace elmeTia.Utilities.Privilege.Utilities
         {
             ReloadPrivileges();
 
-            Cl_PrivilegeContainer xzrPrivilegeContainer = vrcInitedPrivileges.SingleOrDefault(p => p.Symbol == vrpPrivilegeSymbol);
-            if (xzrPrivilegeContainer == null)
+            Cl_PrivilegeContainer vrlPrivilegeContainer = vrcInitedPrivileges.SingleOrDefault(p => p.Symbol == vrpPrivilegeSymbol);
+            if (vrlPrivilegeContainer == null)
             {
                 throw new ArgumentException(string.Format("Uprawnienie o symbolu {0} nie zostało zainicjowane. Wywołaj metodę InitPrivilege dla tego uprawnienia.", vrpPrivilegeSymbol));
             }
 
-            return vrcPrivilegeChecker.HasPrivilege(xzrPrivilegeContainer, vrpUserId);
+            return vrcPrivilegeChecker.HasPrivilege(vrlPrivilegeContainer, vrpUserId);
         }
 
         public virtual void CheckPrivilege(string vrpPrivilegeSymbol)
         {
             if (!HasPrivilege(vrpPrivilegeSymbol))
             {
-                Cl_PrivilegeContainer xzrPrivilegeContainer = vrcInitedPrivileges.Single(p => p.Symbol == vrpPrivilegeSymbol);
-                throw new Cl_PrivilegeException(Cl_ProgramProperties.User.Id, Cl_ProgramProperties.User.FullName, xzrPrivilegeContainer.Symbol, xzrPrivilegeContainer.Name);
+                Cl_PrivilegeContainer vrlPrivilegeContainer = vrcInitedPrivileges.Single(p => p.Symbol == vrpPrivilegeSymbol);
+                throw new Cl_PrivilegeException(Cl_ProgramProperties.User.Id, Cl_ProgramProperties.User.FullName, vrlPrivilegeContainer.Symbol, vrlPrivilegeContainer.Name);
             }
         }
 

@@ -19,13 +19,9 @@ namespace elmeTia.Utilities.Privilege.Utilities
 
         public void Reload()
         {
-            ClM_UserPrivilege xzrUserPrivilegeBusines = new ClM_UserPrivilege();
-            ClM_RolePrivilege xzrRolePrivilegeBusines = new ClM_RolePrivilege();
-            ClM_UserRole xzrUserRoleBusines = new ClM_UserRole();
-
-            vrcLoadedUserPrivileges = xzrUserPrivilegeBusines.UserPrivilegeLoad(vrcProgramId).Where(p => p.Active == true);
-            vrcLoadedRolePrivileges = xzrRolePrivilegeBusines.RolePrivilegeLoad(vrcProgramId).Where(r => r.Active == true);
-            vrcLoadedUserRoles = xzrUserRoleBusines.UserRoleLoad(vrcProgramId).Where(ur => ur.Active == true);
+            vrcLoadedUserPrivileges = new ClM_UserPrivilege().UserPrivilegeLoad(vrcProgramId).Where(p => p.Active == true);
+            vrcLoadedRolePrivileges = new ClM_RolePrivilege().RolePrivilegeLoad(vrcProgramId).Where(r => r.Active == true);
+            vrcLoadedUserRoles = new ClM_UserRole().UserRoleLoad(vrcProgramId).Where(ur => ur.Active == true);
         }
 
         private bool CheckPrivilege(Cl_PrivilegeContainer vrpPrivilege, int vrpUserId)
@@ -35,10 +31,10 @@ namespace elmeTia.Utilities.Privilege.Utilities
 
         private bool CheckRole(Cl_PrivilegeContainer vrpPrivilege, int vrpUserId)
         {
-            foreach (ClE_RolePrivilege xzrLoadedRolePrivilege in vrcLoadedRolePrivileges.Where(rp => rp.PrivilegeId == vrpPrivilege.Id))
-            foreach (ClE_UserRole xzrUserRole in vrcLoadedUserRoles.Where(ur => ur.RoleId == xzrLoadedRolePrivilege.RoleId))
+            foreach (ClE_RolePrivilege vrlLoadedRolePrivilege in vrcLoadedRolePrivileges.Where(rp => rp.PrivilegeId == vrpPrivilege.Id))
+            foreach (ClE_UserRole vrlUserRole in vrcLoadedUserRoles.Where(ur => ur.RoleId == vrlLoadedRolePrivilege.RoleId))
             {
-                if (xzrUserRole.UserId == vrpUserId)
+                if (vrlUserRole.UserId == vrpUserId)
                 {
                     return true;
                 }

@@ -10,71 +10,71 @@ namespace elmeTia.Utilities.ProgramRegistration.Business
     {
         public void ProgramRegistrationSave(SqlConnection vrpConnection, ClE_ProgramRegistration vrpProgramRegistration)
         {
-            SqlCommand zzrSqlCommand = new SqlCommand("sp_pre_ProgramRegistrationSave");
-            SqlParameter zzrPreId = new SqlParameter("@pre_id", SqlDbType.Int);
-            zzrPreId.Direction = ParameterDirection.InputOutput;
-            SqlParameter zzrPrePrId = new SqlParameter("@pre_prid", SqlDbType.Int);
-            zzrPrePrId.Direction = ParameterDirection.Input;
-            SqlParameter zzrPreAppFrameVer = new SqlParameter("@pre_appframver", SqlDbType.VarChar);
-            zzrPreAppFrameVer.Direction = ParameterDirection.Input;
-            SqlParameter zzrPreProgramName = new SqlParameter("@pre_programname", SqlDbType.VarChar);
-            zzrPreProgramName.Direction = ParameterDirection.Input;
-            SqlParameter zzrPreProgramVer = new SqlParameter("@pre_programver", SqlDbType.VarChar);
-            zzrPreProgramVer.Direction = ParameterDirection.Input;
-            SqlParameter zzrPreLicense = new SqlParameter("@pre_license", SqlDbType.VarChar);
-            zzrPreLicense.Direction = ParameterDirection.Input;
-            SqlParameter zzrPreScriptsVer = new SqlParameter("@pre_scriptsver", SqlDbType.VarChar);
-            zzrPreScriptsVer.Direction = ParameterDirection.Input;
-            zzrSqlCommand.Parameters.Add(zzrPreId);
-            zzrSqlCommand.Parameters.Add(zzrPrePrId);
-            zzrSqlCommand.Parameters.Add(zzrPreAppFrameVer);
-            zzrSqlCommand.Parameters.Add(zzrPreProgramName);
-            zzrSqlCommand.Parameters.Add(zzrPreProgramVer);
-            zzrSqlCommand.Parameters.Add(zzrPreLicense);
-            zzrSqlCommand.Parameters.Add(zzrPreScriptsVer);
-            zzrSqlCommand.Connection = vrpConnection;
-            zzrSqlCommand.CommandType = CommandType.StoredProcedure;
-            zzrPrePrId.Value = vrpProgramRegistration.ProgramId;
-            zzrPreId.Value = vrpProgramRegistration.Id;
-            zzrPreAppFrameVer.Value = vrpProgramRegistration.ApplicationFrameVersion;
-            zzrPreProgramName.Value = vrpProgramRegistration.ProgramName;
-            zzrPreProgramVer.Value = vrpProgramRegistration.ProgramVersion;
-            zzrPreLicense.Value = vrpProgramRegistration.License;
-            zzrPreScriptsVer.Value = vrpProgramRegistration.ProgramScriptsVersion;
-            zzrSqlCommand.ExecuteNonQuery();
-            vrpProgramRegistration.Id = Convert.ToInt32(zzrPreId.Value);
+            SqlCommand vrlSqlCommand = new SqlCommand("sp_pre_ProgramRegistrationSave");
+            SqlParameter vrlPreId = new SqlParameter("@pre_id", SqlDbType.Int);
+            vrlPreId.Direction = ParameterDirection.InputOutput;
+            SqlParameter vrlPrePrId = new SqlParameter("@pre_prid", SqlDbType.Int);
+            vrlPrePrId.Direction = ParameterDirection.Input;
+            SqlParameter vrlPreAppFrameVer = new SqlParameter("@pre_appframver", SqlDbType.VarChar);
+            vrlPreAppFrameVer.Direction = ParameterDirection.Input;
+            SqlParameter vrlPreProgramName = new SqlParameter("@pre_programname", SqlDbType.VarChar);
+            vrlPreProgramName.Direction = ParameterDirection.Input;
+            SqlParameter vrlPreProgramVer = new SqlParameter("@pre_programver", SqlDbType.VarChar);
+            vrlPreProgramVer.Direction = ParameterDirection.Input;
+            SqlParameter vrlPreLicense = new SqlParameter("@pre_license", SqlDbType.VarChar);
+            vrlPreLicense.Direction = ParameterDirection.Input;
+            SqlParameter vrlPreScriptsVer = new SqlParameter("@pre_scriptsver", SqlDbType.VarChar);
+            vrlPreScriptsVer.Direction = ParameterDirection.Input;
+            vrlSqlCommand.Parameters.Add(vrlPreId);
+            vrlSqlCommand.Parameters.Add(vrlPrePrId);
+            vrlSqlCommand.Parameters.Add(vrlPreAppFrameVer);
+            vrlSqlCommand.Parameters.Add(vrlPreProgramName);
+            vrlSqlCommand.Parameters.Add(vrlPreProgramVer);
+            vrlSqlCommand.Parameters.Add(vrlPreLicense);
+            vrlSqlCommand.Parameters.Add(vrlPreScriptsVer);
+            vrlSqlCommand.Connection = vrpConnection;
+            vrlSqlCommand.CommandType = CommandType.StoredProcedure;
+            vrlPrePrId.Value = vrpProgramRegistration.ProgramId;
+            vrlPreId.Value = vrpProgramRegistration.Id;
+            vrlPreAppFrameVer.Value = vrpProgramRegistration.ApplicationFrameVersion;
+            vrlPreProgramName.Value = vrpProgramRegistration.ProgramName;
+            vrlPreProgramVer.Value = vrpProgramRegistration.ProgramVersion;
+            vrlPreLicense.Value = vrpProgramRegistration.License;
+            vrlPreScriptsVer.Value = vrpProgramRegistration.ProgramScriptsVersion;
+            vrlSqlCommand.ExecuteNonQuery();
+            vrpProgramRegistration.Id = Convert.ToInt32(vrlPreId.Value);
         }
 
         public void ProgramRegistrationUpdate(SqlConnection vrpConnection, ClE_ProgramRegistration vrpProgramRegistration)
         {
-            SqlCommand zzrSqlCommand = new SqlCommand("sp_pre_ProgramRegistrationUpdate");
-            SqlParameter zzrPrePrId = new SqlParameter("@pre_prid", SqlDbType.Int);
-            zzrPrePrId.Direction = ParameterDirection.Input;
-            SqlParameter zzrPreAppFrameVer = new SqlParameter("@pre_appframver", SqlDbType.VarChar);
-            zzrPreAppFrameVer.Direction = ParameterDirection.Input;
-            SqlParameter zzrPreProgramName = new SqlParameter("@pre_programname", SqlDbType.VarChar);
-            zzrPreProgramName.Direction = ParameterDirection.Input;
-            SqlParameter zzrPreProgramVer = new SqlParameter("@pre_programver", SqlDbType.VarChar);
-            zzrPreProgramVer.Direction = ParameterDirection.Input;
-            SqlParameter zzrPreLicense = new SqlParameter("@pre_license", SqlDbType.VarChar);
-            zzrPreLicense.Direction = ParameterDirection.Input;
-            SqlParameter zzrPreScriptsVer = new SqlParameter("@pre_scriptsver", SqlDbType.VarChar);
-            zzrPreScriptsVer.Direction = ParameterDirection.Input;
-            zzrSqlCommand.Parameters.Add(zzrPrePrId);
-            zzrSqlCommand.Parameters.Add(zzrPreAppFrameVer);
-            zzrSqlCommand.Parameters.Add(zzrPreProgramName);
-            zzrSqlCommand.Parameters.Add(zzrPreProgramVer);
-            zzrSqlCommand.Parameters.Add(zzrPreLicense);
-            zzrSqlCommand.Parameters.Add(zzrPreScriptsVer);
-            zzrSqlCommand.Connection = vrpConnection;
-            zzrSqlCommand.CommandType = CommandType.StoredProcedure;
-            zzrPrePrId.Value = vrpProgramRegistration.ProgramId;
-            zzrPreAppFrameVer.Value = vrpProgramRegistration.ApplicationFrameVersion;
-            zzrPreProgramName.Value = vrpProgramRegistration.ProgramName;
-            zzrPreProgramVer.Value = vrpProgramRegistration.ProgramVersion;
-            zzrPreLicense.Value = vrpProgramRegistration.License;
-            zzrPreScriptsVer.Value = vrpProgramRegistration.ProgramScriptsVersion;
-            zzrSqlCommand.ExecuteNonQuery();
+            SqlCommand vrlSqlCommand = new SqlCommand("sp_pre_ProgramRegistrationUpdate");
+            SqlParameter vrlPrePrId = new SqlParameter("@pre_prid", SqlDbType.Int);
+            vrlPrePrId.Direction = ParameterDirection.Input;
+            SqlParameter vrlPreAppFrameVer = new SqlParameter("@pre_appframver", SqlDbType.VarChar);
+            vrlPreAppFrameVer.Direction = ParameterDirection.Input;
+            SqlParameter vrlPreProgramName = new SqlParameter("@pre_programname", SqlDbType.VarChar);
+            vrlPreProgramName.Direction = ParameterDirection.Input;
+            SqlParameter vrlPreProgramVer = new SqlParameter("@pre_programver", SqlDbType.VarChar);
+            vrlPreProgramVer.Direction = ParameterDirection.Input;
+            SqlParameter vrlPreLicense = new SqlParameter("@pre_license", SqlDbType.VarChar);
+            vrlPreLicense.Direction = ParameterDirection.Input;
+            SqlParameter vrlPreScriptsVer = new SqlParameter("@pre_scriptsver", SqlDbType.VarChar);
+            vrlPreScriptsVer.Direction = ParameterDirection.Input;
+            vrlSqlCommand.Parameters.Add(vrlPrePrId);
+            vrlSqlCommand.Parameters.Add(vrlPreAppFrameVer);
+            vrlSqlCommand.Parameters.Add(vrlPreProgramName);
+            vrlSqlCommand.Parameters.Add(vrlPreProgramVer);
+            vrlSqlCommand.Parameters.Add(vrlPreLicense);
+            vrlSqlCommand.Parameters.Add(vrlPreScriptsVer);
+            vrlSqlCommand.Connection = vrpConnection;
+            vrlSqlCommand.CommandType = CommandType.StoredProcedure;
+            vrlPrePrId.Value = vrpProgramRegistration.ProgramId;
+            vrlPreAppFrameVer.Value = vrpProgramRegistration.ApplicationFrameVersion;
+            vrlPreProgramName.Value = vrpProgramRegistration.ProgramName;
+            vrlPreProgramVer.Value = vrpProgramRegistration.ProgramVersion;
+            vrlPreLicense.Value = vrpProgramRegistration.License;
+            vrlPreScriptsVer.Value = vrpProgramRegistration.ProgramScriptsVersion;
+            vrlSqlCommand.ExecuteNonQuery();
         }
 
         public void ProgramRegistrationUpdate(ClE_ProgramRegistration vrpProgramRegistration)
@@ -89,70 +89,69 @@ namespace elmeTia.Utilities.ProgramRegistration.Business
 
         public IEnumerable<ClE_ProgramRegistration> ProgramRegistrationLoad(SqlConnection vrpConnection, int vrpProgramRegistrationId = 0, string vrpApplicationFrameVersion = "")
         {
-            List<ClE_ProgramRegistration> xzrList = new List<ClE_ProgramRegistration>();
-            SqlCommand zzrSqlCommand = new SqlCommand("sp_pre_ProgramRegistrationLoad");
-            SqlParameter zzrPrePrId = new SqlParameter("@pre_prid", SqlDbType.Int);
-            zzrPrePrId.Direction = ParameterDirection.Input;
-            SqlParameter zzrPreAppFrameVer = new SqlParameter("@pre_appframver", SqlDbType.VarChar, 10);
-            zzrPreAppFrameVer.Direction = ParameterDirection.Input;
-            zzrSqlCommand.Parameters.Add(zzrPrePrId);
-            zzrSqlCommand.Parameters.Add(zzrPreAppFrameVer);
-            zzrSqlCommand.Connection = vrpConnection;
-            zzrSqlCommand.CommandType = CommandType.StoredProcedure;
-            zzrPrePrId.Value = vrpProgramRegistrationId;
-            zzrPreAppFrameVer.Value = vrpApplicationFrameVersion;
+            List<ClE_ProgramRegistration> vrlList = new List<ClE_ProgramRegistration>();
+            SqlCommand vrlSqlCommand = new SqlCommand("sp_pre_ProgramRegistrationLoad");
+            SqlParameter vrlPrePrId = new SqlParameter("@pre_prid", SqlDbType.Int);
+            vrlPrePrId.Direction = ParameterDirection.Input;
+            SqlParameter vrlPreAppFrameVer = new SqlParameter("@pre_appframver", SqlDbType.VarChar, 10);
+            vrlPreAppFrameVer.Direction = ParameterDirection.Input;
+            vrlSqlCommand.Parameters.Add(vrlPrePrId);
+            vrlSqlCommand.Parameters.Add(vrlPreAppFrameVer);
+            vrlSqlCommand.Connection = vrpConnection;
+            vrlSqlCommand.CommandType = CommandType.StoredProcedure;
+            vrlPrePrId.Value = vrpProgramRegistrationId;
+            vrlPreAppFrameVer.Value = vrpApplicationFrameVersion;
 
-            using (SqlDataReader zzrSqlDataReader = zzrSqlCommand.ExecuteReader())
+            using (SqlDataReader vrlSqlDataReader = vrlSqlCommand.ExecuteReader())
             {
-                while (zzrSqlDataReader.Read())
+                while (vrlSqlDataReader.Read())
                 {
-                    ClE_ProgramRegistration zzrProgramRegistration = new ClE_ProgramRegistration();
+                    ClE_ProgramRegistration vrlProgramRegistration = new ClE_ProgramRegistration();
 
-                    if (zzrSqlDataReader["pre_id"] != DBNull.Value)
+                    if (vrlSqlDataReader["pre_id"] != DBNull.Value)
                     {
-                        zzrProgramRegistration.Id = Convert.ToInt32(zzrSqlDataReader["pre_id"]);
+                        vrlProgramRegistration.Id = Convert.ToInt32(vrlSqlDataReader["pre_id"]);
                     }
 
-                    if (zzrSqlDataReader["pre_prid"] != DBNull.Value)
+                    if (vrlSqlDataReader["pre_prid"] != DBNull.Value)
                     {
-                        zzrProgramRegistration.ProgramId = Convert.ToInt32(zzrSqlDataReader["pre_prid"]);
+                        vrlProgramRegistration.ProgramId = Convert.ToInt32(vrlSqlDataReader["pre_prid"]);
                     }
 
-                    if (zzrSqlDataReader["pre_appframver"] != DBNull.Value)
+                    if (vrlSqlDataReader["pre_appframver"] != DBNull.Value)
                     {
-                        zzrProgramRegistration.ApplicationFrameVersion = Convert.ToString(zzrSqlDataReader["pre_appframver"]);
+                        vrlProgramRegistration.ApplicationFrameVersion = Convert.ToString(vrlSqlDataReader["pre_appframver"]);
                     }
 
-                    if (zzrSqlDataReader["pre_programname"] != DBNull.Value)
+                    if (vrlSqlDataReader["pre_programname"] != DBNull.Value)
                     {
-                        zzrProgramRegistration.ProgramName = Convert.ToString(zzrSqlDataReader["pre_programname"]);
+                        vrlProgramRegistration.ProgramName = Convert.ToString(vrlSqlDataReader["pre_programname"]);
                     }
 
-                    if (zzrSqlDataReader["pre_programver"] != DBNull.Value)
+                    if (vrlSqlDataReader["pre_programver"] != DBNull.Value)
                     {
-                        zzrProgramRegistration.ProgramVersion = Convert.ToString(zzrSqlDataReader["pre_programver"]);
+                        vrlProgramRegistration.ProgramVersion = Convert.ToString(vrlSqlDataReader["pre_programver"]);
                     }
 
-                    if (zzrSqlDataReader["pre_license"] != DBNull.Value)
+                    if (vrlSqlDataReader["pre_license"] != DBNull.Value)
                     {
-                        zzrProgramRegistration.License = Convert.ToString(zzrSqlDataReader["pre_license"]);
+                        vrlProgramRegistration.License = Convert.ToString(vrlSqlDataReader["pre_license"]);
                     }
 
-                    if (zzrSqlDataReader["pre_scriptsver"] != DBNull.Value)
+                    if (vrlSqlDataReader["pre_scriptsver"] != DBNull.Value)
                     {
-                        zzrProgramRegistration.ProgramScriptsVersion = Convert.ToString(zzrSqlDataReader["pre_scriptsver"]);
+                        vrlProgramRegistration.ProgramScriptsVersion = Convert.ToString(vrlSqlDataReader["pre_scriptsver"]);
                     }
-                    xzrList.Add(zzrProgramRegistration);
+                    vrlList.Add(vrlProgramRegistration);
                 }
-                zzrSqlDataReader.Close();
+                vrlSqlDataReader.Close();
             }
-            return xzrList;
+            return vrlList;
         }
 
         public IEnumerable<ClE_ProgramRegistration> ProgramRegistrationLoad(int vrpProgramId = 0, string vrpApplicationFrameVersion = "")
         {
-            Cl_DatabaseManager zzrControl = new Cl_DatabaseManager();
-            if (zzrControl.IsTableExists("tb_pre_ProgramRegistration"))
+            if (new Cl_DatabaseManager().IsTableExists("tb_pre_ProgramRegistration"))
             {
                 return ProgramRegistrationLoad(Cl_Connection.Connection, vrpProgramId, vrpApplicationFrameVersion);
             }
@@ -164,76 +163,76 @@ namespace elmeTia.Utilities.ProgramRegistration.Business
 
         private SqlCommand ChooseStorageProcedure(ClE_ProgramRegistration vrpProgramRegistration)
         {
-            SqlCommand xzrSqlCommand = null;
+            SqlCommand vrlSqlCommand = null;
             if (vrpProgramRegistration.Id == 0)
             {
-                xzrSqlCommand = new SqlCommand("sp_pre_ProgramRegistrationSave");
+                vrlSqlCommand = new SqlCommand("sp_pre_ProgramRegistrationSave");
             }
             else
             {
-                xzrSqlCommand = new SqlCommand("sp_pre_ProgramRegistrationUpdate");
+                vrlSqlCommand = new SqlCommand("sp_pre_ProgramRegistrationUpdate");
             }
-            return xzrSqlCommand;
+            return vrlSqlCommand;
         }
 
         // history
 
         public IEnumerable<ClE_ProgramRegistrationHistory> HistoryLoad(SqlConnection vrpConnection, int vrpProgramRegistrationHistoryId = 0, string vrpApplicationFrameVersion = "")
         {
-            List<ClE_ProgramRegistrationHistory> xzrList = new List<ClE_ProgramRegistrationHistory>();
-            SqlCommand zzrSqlCommand = new SqlCommand("sp_pre_HistoryLoad");
-            SqlParameter zzrPrhPrId = new SqlParameter("@prh_prid", SqlDbType.Int);
-            zzrPrhPrId.Direction = ParameterDirection.Input;
-            SqlParameter zzrPrhAppFrameVer = new SqlParameter("@prh_appframver", SqlDbType.VarChar, 10);
-            zzrPrhAppFrameVer.Direction = ParameterDirection.Input;
-            zzrSqlCommand.Parameters.Add(zzrPrhPrId);
-            zzrSqlCommand.Parameters.Add(zzrPrhAppFrameVer);
-            zzrSqlCommand.Connection = vrpConnection;
-            zzrSqlCommand.CommandType = CommandType.StoredProcedure;
-            zzrPrhPrId.Value = vrpProgramRegistrationHistoryId;
-            zzrPrhAppFrameVer.Value = vrpApplicationFrameVersion;
+            List<ClE_ProgramRegistrationHistory> vrlList = new List<ClE_ProgramRegistrationHistory>();
+            SqlCommand vrlSqlCommand = new SqlCommand("sp_pre_HistoryLoad");
+            SqlParameter vrlPrhPrId = new SqlParameter("@prh_prid", SqlDbType.Int);
+            vrlPrhPrId.Direction = ParameterDirection.Input;
+            SqlParameter vrlPrhAppFrameVer = new SqlParameter("@prh_appframver", SqlDbType.VarChar, 10);
+            vrlPrhAppFrameVer.Direction = ParameterDirection.Input;
+            vrlSqlCommand.Parameters.Add(vrlPrhPrId);
+            vrlSqlCommand.Parameters.Add(vrlPrhAppFrameVer);
+            vrlSqlCommand.Connection = vrpConnection;
+            vrlSqlCommand.CommandType = CommandType.StoredProcedure;
+            vrlPrhPrId.Value = vrpProgramRegistrationHistoryId;
+            vrlPrhAppFrameVer.Value = vrpApplicationFrameVersion;
 
-            using (SqlDataReader zzrSqlDataReader = zzrSqlCommand.ExecuteReader())
+            using (SqlDataReader vrlSqlDataReader = vrlSqlCommand.ExecuteReader())
             {
-                while (zzrSqlDataReader.Read())
+                while (vrlSqlDataReader.Read())
                 {
-                    ClE_ProgramRegistrationHistory zzrProgramRegistrationHistory = new ClE_ProgramRegistrationHistory();
+                    ClE_ProgramRegistrationHistory vrlProgramRegistrationHistory = new ClE_ProgramRegistrationHistory();
 
-                    if (zzrSqlDataReader["prh_id"] != DBNull.Value)
+                    if (vrlSqlDataReader["prh_id"] != DBNull.Value)
                     {
-                        zzrProgramRegistrationHistory.Id = Convert.ToInt32(zzrSqlDataReader["prh_id"]);
+                        vrlProgramRegistrationHistory.Id = Convert.ToInt32(vrlSqlDataReader["prh_id"]);
                     }
 
-                    if (zzrSqlDataReader["prh_prid"] != DBNull.Value)
+                    if (vrlSqlDataReader["prh_prid"] != DBNull.Value)
                     {
-                        zzrProgramRegistrationHistory.ProgramId = Convert.ToInt32(zzrSqlDataReader["prh_prid"]);
+                        vrlProgramRegistrationHistory.ProgramId = Convert.ToInt32(vrlSqlDataReader["prh_prid"]);
                     }
 
-                    if (zzrSqlDataReader["prh_appframver"] != DBNull.Value)
+                    if (vrlSqlDataReader["prh_appframver"] != DBNull.Value)
                     {
-                        zzrProgramRegistrationHistory.ApplicationFrameVersion = Convert.ToString(zzrSqlDataReader["prh_appframver"]);
+                        vrlProgramRegistrationHistory.ApplicationFrameVersion = Convert.ToString(vrlSqlDataReader["prh_appframver"]);
                     }
 
-                    if (zzrSqlDataReader["prh_programname"] != DBNull.Value)
+                    if (vrlSqlDataReader["prh_programname"] != DBNull.Value)
                     {
-                        zzrProgramRegistrationHistory.ProgramName = Convert.ToString(zzrSqlDataReader["prh_programname"]);
+                        vrlProgramRegistrationHistory.ProgramName = Convert.ToString(vrlSqlDataReader["prh_programname"]);
                     }
 
-                    if (zzrSqlDataReader["prh_programver"] != DBNull.Value)
+                    if (vrlSqlDataReader["prh_programver"] != DBNull.Value)
                     {
-                        zzrProgramRegistrationHistory.ProgramVersion = Convert.ToString(zzrSqlDataReader["prh_programver"]);
+                        vrlProgramRegistrationHistory.ProgramVersion = Convert.ToString(vrlSqlDataReader["prh_programver"]);
                     }
 
-                    if (zzrSqlDataReader["prh_license"] != DBNull.Value)
+                    if (vrlSqlDataReader["prh_license"] != DBNull.Value)
                     {
-                        zzrProgramRegistrationHistory.License = Convert.ToString(zzrSqlDataReader["prh_license"]);
+                        vrlProgramRegistrationHistory.License = Convert.ToString(vrlSqlDataReader["prh_license"]);
                     }
 
-                    xzrList.Add(zzrProgramRegistrationHistory);
+                    vrlList.Add(vrlProgramRegistrationHistory);
                 }
-                zzrSqlDataReader.Close();
+                vrlSqlDataReader.Close();
             }
-            return xzrList;
+            return vrlList;
         }
 
         public IEnumerable<ClE_ProgramRegistrationHistory> HistoryLoad(int vrpProgramRegistrationHistoryId = 0, string vrpApplicationFrameVersion = "")
@@ -243,39 +242,39 @@ namespace elmeTia.Utilities.ProgramRegistration.Business
 
         public void AddToHistory(SqlConnection vrpConnection, ClE_ProgramRegistration vrpProgramRegistration)
         {
-            SqlCommand zzrSqlCommand = new SqlCommand("sp_pre_HistorySave");
-            SqlParameter zzrPrhPreId = new SqlParameter("@prh_pre_id", SqlDbType.Int);
-            zzrPrhPreId.Direction = ParameterDirection.Input;
-            SqlParameter zzrPrhPrId = new SqlParameter("@prh_prid", SqlDbType.Int);
-            zzrPrhPrId.Direction = ParameterDirection.Input;
-            SqlParameter zzrPrhAppFrameVer = new SqlParameter("@prh_appframver", SqlDbType.VarChar);
-            zzrPrhAppFrameVer.Direction = ParameterDirection.Input;
-            SqlParameter zzrPrhProgramName = new SqlParameter("@prh_programname", SqlDbType.VarChar);
-            zzrPrhProgramName.Direction = ParameterDirection.Input;
-            SqlParameter zzrPrhProgramVer = new SqlParameter("@prh_programver", SqlDbType.VarChar);
-            zzrPrhProgramVer.Direction = ParameterDirection.Input;
-            SqlParameter zzrPrhLicense = new SqlParameter("@prh_license", SqlDbType.VarChar);
-            zzrPrhLicense.Direction = ParameterDirection.Input;
-            zzrSqlCommand.Parameters.Add(zzrPrhPreId);
-            zzrSqlCommand.Parameters.Add(zzrPrhPrId);
-            zzrSqlCommand.Parameters.Add(zzrPrhAppFrameVer);
-            zzrSqlCommand.Parameters.Add(zzrPrhProgramName);
-            zzrSqlCommand.Parameters.Add(zzrPrhProgramVer);
-            zzrSqlCommand.Parameters.Add(zzrPrhLicense);
-            zzrSqlCommand.Connection = vrpConnection;
-            zzrSqlCommand.CommandType = CommandType.StoredProcedure;
-            zzrPrhPreId.Value = vrpProgramRegistration.Id;
-            zzrPrhPrId.Value = vrpProgramRegistration.ProgramId;
-            zzrPrhAppFrameVer.Value = vrpProgramRegistration.ApplicationFrameVersion;
-            zzrPrhProgramName.Value = vrpProgramRegistration.ProgramName;
-            zzrPrhProgramVer.Value = vrpProgramRegistration.ProgramVersion;
-            zzrPrhLicense.Value = vrpProgramRegistration.License;
-            zzrSqlCommand.ExecuteNonQuery();
+            SqlCommand vrlSqlCommand = new SqlCommand("sp_pre_HistorySave");
+            SqlParameter vrlPrhPreId = new SqlParameter("@prh_pre_id", SqlDbType.Int);
+            vrlPrhPreId.Direction = ParameterDirection.Input;
+            SqlParameter vrlPrhPrId = new SqlParameter("@prh_prid", SqlDbType.Int);
+            vrlPrhPrId.Direction = ParameterDirection.Input;
+            SqlParameter vrlPrhAppFrameVer = new SqlParameter("@prh_appframver", SqlDbType.VarChar);
+            vrlPrhAppFrameVer.Direction = ParameterDirection.Input;
+            SqlParameter vrlPrhProgramName = new SqlParameter("@prh_programname", SqlDbType.VarChar);
+            vrlPrhProgramName.Direction = ParameterDirection.Input;
+            SqlParameter vrlPrhProgramVer = new SqlParameter("@prh_programver", SqlDbType.VarChar);
+            vrlPrhProgramVer.Direction = ParameterDirection.Input;
+            SqlParameter vrlPrhLicense = new SqlParameter("@prh_license", SqlDbType.VarChar);
+            vrlPrhLicense.Direction = ParameterDirection.Input;
+            vrlSqlCommand.Parameters.Add(vrlPrhPreId);
+            vrlSqlCommand.Parameters.Add(vrlPrhPrId);
+            vrlSqlCommand.Parameters.Add(vrlPrhAppFrameVer);
+            vrlSqlCommand.Parameters.Add(vrlPrhProgramName);
+            vrlSqlCommand.Parameters.Add(vrlPrhProgramVer);
+            vrlSqlCommand.Parameters.Add(vrlPrhLicense);
+            vrlSqlCommand.Connection = vrpConnection;
+            vrlSqlCommand.CommandType = CommandType.StoredProcedure;
+            vrlPrhPreId.Value = vrpProgramRegistration.Id;
+            vrlPrhPrId.Value = vrpProgramRegistration.ProgramId;
+            vrlPrhAppFrameVer.Value = vrpProgramRegistration.ApplicationFrameVersion;
+            vrlPrhProgramName.Value = vrpProgramRegistration.ProgramName;
+            vrlPrhProgramVer.Value = vrpProgramRegistration.ProgramVersion;
+            vrlPrhLicense.Value = vrpProgramRegistration.License;
+            vrlSqlCommand.ExecuteNonQuery();
         }
 
-        public void AddToHistory(ClE_ProgramRegistration vroProgramRegistration)
+        public void AddToHistory(ClE_ProgramRegistration vrpProgramRegistration)
         {
-            AddToHistory(Cl_Connection.Connection, vroProgramRegistration);
+            AddToHistory(Cl_Connection.Connection, vrpProgramRegistration);
         }
     }
 }
