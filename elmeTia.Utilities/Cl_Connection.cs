@@ -84,9 +84,9 @@ namespace elmeTia.Utilities
                     vrsMultiThreadConnection = null;
                 }
             }
-            catch(Exception vrcException)
+            catch(Exception vrlException)
             {
-                Cl_Log.Log.HandleException(vrcException);
+                Cl_Log.Log.HandleException(vrlException);
             }
             finally
             {
@@ -109,9 +109,9 @@ namespace elmeTia.Utilities
                     Connection.Dispose();
                 }
             }
-            catch(Exception vrcException)
+            catch(Exception vrlException)
             {
-                Cl_Log.Log.HandleException(vrcException);
+                Cl_Log.Log.HandleException(vrlException);
             }
         }
 

@@ -86,25 +86,25 @@ namespace elmeTia.Utilities
 
         protected virtual string AddWhitespaceCharacterAtTheEnd(string vrpMessage, E_WhitespaceCharacterType vrpWhitespaceCharType = E_WhitespaceCharacterType.Dot)
         {
-            var vrpOutputMessage = vrpMessage.Trim();
+            var vrlOutputMessage = vrpMessage.Trim();
 
-            if (vrpWhitespaceCharType != E_WhitespaceCharacterType.None && vrpOutputMessage.Length > 0)
+            if (vrpWhitespaceCharType != E_WhitespaceCharacterType.None && vrlOutputMessage.Length > 0)
             {
-                var vrlLastChar = vrpOutputMessage[vrpOutputMessage.Length - 1];
+                var vrlLastChar = vrlOutputMessage[vrlOutputMessage.Length - 1];
 
                 if (vrlLastChar != '.' && vrlLastChar != '!' && vrlLastChar != '?')
                 {
                     switch (vrpWhitespaceCharType)
                     {
-                        case E_WhitespaceCharacterType.Dot: vrpOutputMessage += "."; break;
-                        case E_WhitespaceCharacterType.ExclamationMark: vrpOutputMessage += "!"; break;
-                        case E_WhitespaceCharacterType.QuestionMark: vrpOutputMessage += "?"; break;
+                        case E_WhitespaceCharacterType.Dot: vrlOutputMessage += "."; break;
+                        case E_WhitespaceCharacterType.ExclamationMark: vrlOutputMessage += "!"; break;
+                        case E_WhitespaceCharacterType.QuestionMark: vrlOutputMessage += "?"; break;
                         default: throw new ArgumentException("Podany typ znaku jest nieobsługiwany.");
                     }
                 }
             }
 
-            return vrpOutputMessage;
+            return vrlOutputMessage;
         }
 
         public IWin32Window OwnerForm { get; set; }

@@ -11,7 +11,7 @@ namespace elmeTia.Utilities.ExceptionHandler
     {
         #region zmienne
         private I_ProgramName vrcProgramName;
-        private Cl_ExceptionHelper vrlExceptionHelper = new Cl_ExceptionHelper();
+        private Cl_ExceptionHelper vrcExceptionHelper = new Cl_ExceptionHelper();
         #endregion
 
         #region konstruktory
@@ -28,7 +28,7 @@ namespace elmeTia.Utilities.ExceptionHandler
             {
                 if (CheckSourceExists(vrcProgramName.ProgramName, GetShortProgramName()))
                 {
-                    EventLog.WriteEntry(vrcProgramName.ProgramName, vrlExceptionHelper.GetStringFromException(vrpException), vrpException is InvalidOperationException ? EventLogEntryType.Warning : EventLogEntryType.Error);
+                    EventLog.WriteEntry(vrcProgramName.ProgramName, vrcExceptionHelper.GetStringFromException(vrpException), vrpException is InvalidOperationException ? EventLogEntryType.Warning : EventLogEntryType.Error);
                 }
             }
             catch (Exception vrlEx)

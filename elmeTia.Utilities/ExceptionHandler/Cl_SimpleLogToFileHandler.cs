@@ -12,7 +12,7 @@ namespace elmeTia.Utilities.ExceptionHandler
     {
         #region zmienne
         private string vrcFilePath;
-        private Cl_ExceptionHelper vrlHelper = new Cl_ExceptionHelper();
+        private Cl_ExceptionHelper vrcExceptionHelper = new Cl_ExceptionHelper();
         #endregion
 
         #region konstruktory
@@ -29,7 +29,7 @@ namespace elmeTia.Utilities.ExceptionHandler
             {
                 StreamWriter vrlSw = new StreamWriter(vrlFile, Encoding.GetEncoding(1250));
                     
-                vrlSw.Write(String.Format("#########################\r\nDate: {0}\r\n\r\n{1}", DateTime.Now, vrlHelper.GetStringFromException(vrpException), vrpException.Message));
+                vrlSw.Write(String.Format("#########################\r\nDate: {0}\r\n\r\n{1}", DateTime.Now, vrcExceptionHelper.GetStringFromException(vrpException), vrpException.Message));
                    
                 vrlSw.Flush();
                 vrlSw.Close();

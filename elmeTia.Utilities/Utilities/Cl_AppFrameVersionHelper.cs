@@ -9,7 +9,7 @@ namespace elmeTia.Utilities.Utilities
     public class Cl_AppFrameVersionHelper
     {
         private const string cnsAppFrameVersionBase = "pa_AppFrameVersion";
-        private StringBuilder vrlAppFrameVersion;
+        private StringBuilder vrcAppFrameVersion;
         private E_SystemType vrcSystemType;
         private Cl_VersionParameters vrcParams;
         private readonly Cl_ProgramVersionChecker vrcProgramVersionChecker;
@@ -17,13 +17,12 @@ namespace elmeTia.Utilities.Utilities
         public Cl_AppFrameVersionHelper(E_SystemType vrpSystemType)
         {
             vrcSystemType = vrpSystemType;
-            vrlAppFrameVersion = new StringBuilder();
-            vrlAppFrameVersion.Append(cnsAppFrameVersionBase);
+            vrcAppFrameVersion = new StringBuilder();
+            vrcAppFrameVersion.Append(cnsAppFrameVersionBase);
 
-            Cl_MultiSystemFactory lrcFactory = new Cl_MultiSystemFactory(vrcSystemType);
-            vrlAppFrameVersion.Append(lrcFactory.GetSystemName());
+            vrcAppFrameVersion.Append(new Cl_MultiSystemFactory(vrcSystemType).GetSystemName());
 
-            vrcParams = new Cl_VersionParameters(vrlAppFrameVersion.ToString(), -1, String.Empty);
+            vrcParams = new Cl_VersionParameters(vrcAppFrameVersion.ToString(), -1, String.Empty);
             vrcProgramVersionChecker = new Cl_ProgramVersionChecker();
         }
 

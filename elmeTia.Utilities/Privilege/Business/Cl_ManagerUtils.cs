@@ -49,18 +49,18 @@ internal class Cl_ManagerUtils<T> where T : class
         }
         else
         {
-            var vrlIdPar = new SqlParameter(vrpColumnPrefix + "_us_idins", SqlDbType.Int)
+            var vrlUserIdPar = new SqlParameter(vrpColumnPrefix + "_us_idins", SqlDbType.Int)
                 { Direction = ParameterDirection.Input };
             SqlParameter vrlUserNamePar = new SqlParameter($"{vrpColumnPrefix}_usnameins", SqlDbType.VarChar)
                 { Direction = ParameterDirection.Input };
-            SqlParameter vrpDate = new SqlParameter($"{vrpColumnPrefix}_dateins", SqlDbType.DateTime)
+            SqlParameter vrlDatePar = new SqlParameter($"{vrpColumnPrefix}_dateins", SqlDbType.DateTime)
                 { Direction = ParameterDirection.Input };
-            vrlIdPar.Value = Cl_ProgramProperties.User.Id;
+            vrlUserIdPar.Value = Cl_ProgramProperties.User.Id;
             vrlUserNamePar.Value = Cl_ProgramProperties.User.FullName;
-            vrpDate.Value = new DateTime(2100, 1, 1);
-            vrpCommand.Parameters.Add(vrlIdPar);
+            vrlDatePar.Value = new DateTime(2100, 1, 1);
+            vrpCommand.Parameters.Add(vrlUserIdPar);
             vrpCommand.Parameters.Add(vrlUserNamePar);
-            vrpCommand.Parameters.Add(vrpDate);
+            vrpCommand.Parameters.Add(vrlDatePar);
         }
     }
 

@@ -33,40 +33,40 @@ public class Cl_RoleToPrivilegeMover
         }
     }
 
-    private void RemoveRoles(ClE_Role[] vrlLoadedRoles)
+    private void RemoveRoles(ClE_Role[] vrpLoadedRoles)
     {
-        foreach (var vrlRole in vrlLoadedRoles)
+        foreach (var vrlRole in vrpLoadedRoles)
         {
             vrlRole.Active = false;
             vrcRoleManager.RoleUpdate(vrlRole);
         }
     }
 
-    private void RemoveRolePrivilege(ClE_RolePrivilege[] vrlLoadedRolePrivileges)
+    private void RemoveRolePrivilege(ClE_RolePrivilege[] vrpLoadedRolePrivileges)
     {
-        foreach (var vrlRolePrivilege in vrlLoadedRolePrivileges)
+        foreach (var vrlRolePrivilege in vrpLoadedRolePrivileges)
         {
             vrlRolePrivilege.Active = false;
             vrcRolePrivilegeManager.RolePrivilegeUpdate(vrlRolePrivilege);
         }
     }
 
-    private void RemoveUserRoles(ClE_UserRole[] vrlLoadedUserRoles)
+    private void RemoveUserRoles(ClE_UserRole[] vrpLoadedUserRoles)
     {
-        foreach (var vrlUserRole in vrlLoadedUserRoles)
+        foreach (var vrlUserRole in vrpLoadedUserRoles)
         {
             vrlUserRole.Active = false;
             vrcUserRoleManager.UserRoleUpdate(vrlUserRole);
         }
     }
 
-    private void RewriteRoles(ClE_UserPrivilege[] vrlLoadedUserPrivileges,
-        ClE_RolePrivilege[] vrlLoadedRolePrivileges,
-        ClE_UserRole[] vrlLoadedUserRoles)
+    private void RewriteRoles(ClE_UserPrivilege[] vrpLoadedUserPrivileges,
+        ClE_RolePrivilege[] vrpLoadedRolePrivileges,
+        ClE_UserRole[] vrpLoadedUserRoles)
     {
-        foreach (var vrlUserRole in vrlLoadedUserRoles)
-        foreach (var vrlRolePrivilege in vrlLoadedRolePrivileges.Where(r => r.RoleId == vrlUserRole.RoleId))
-            if (!vrlLoadedUserPrivileges.Any(up =>
+        foreach (var vrlUserRole in vrpLoadedUserRoles)
+        foreach (var vrlRolePrivilege in vrpLoadedRolePrivileges.Where(r => r.RoleId == vrlUserRole.RoleId))
+            if (!vrpLoadedUserPrivileges.Any(up =>
                     up.PrivilegeId == vrlRolePrivilege.PrivilegeId && up.UserId == vrlUserRole.UserId))
             {
                 var vrlNewPrivilege = new ClE_UserPrivilege
@@ -77,7 +77,7 @@ public class Cl_RoleToPrivilegeMover
                     ProgramId = vrcProgramId
                 };
                 vrcUserPrivilegeManager.UserPrivilegeUpdate(vrlNewPrivilege);
-                vrlLoadedUserPrivileges = vrlLoadedUserPrivileges.Append(vrlNewPrivilege).ToArray();
+                vrpLoadedUserPrivileges = vrpLoadedUserPrivileges.Append(vrlNewPrivilege).ToArray();
             }
     }
 }
