@@ -52,7 +52,7 @@ namespace elmeTia.Utilities.DynamicQueryCreator
         #region methods
         public DynamicQueryCreator.Fluent.Cl_DynamicColumnCreator<T> AddColumn<U>(Expression<Func<T, U>> vrpFieldSelector, string vrpColumnName)
         {
-            var vrlMember = (Expression)vrpFieldSelector;
+            Expression vrlMember = vrpFieldSelector;
             if (vrlMember is LambdaExpression let)
             {
                 vrlMember = let.Body;
@@ -67,13 +67,12 @@ namespace elmeTia.Utilities.DynamicQueryCreator
                     throw new InvalidOperationException();
             }
 
-            var vrlNowyCol = new DynamicQueryCreator.Fluent.Cl_DynamicColumnCreator<T>(this, vrlPropertyInfo, vrpColumnName);
-            return vrlNowyCol;
+            return new DynamicQueryCreator.Fluent.Cl_DynamicColumnCreator<T>(this, vrlPropertyInfo, vrpColumnName);
         }
 
         public DynamicQueryCreator.Fluent.Cl_DynamicColumnCreator<T> AddColumn<U>(Expression<Func<T, U>> vrpFieldSelector)
         {
-            var vrlMember = (Expression)vrpFieldSelector;
+            Expression vrlMember = vrpFieldSelector;
             
             if (vrlMember is LambdaExpression let)
                 vrlMember = let.Body;
@@ -88,8 +87,7 @@ namespace elmeTia.Utilities.DynamicQueryCreator
                     throw new InvalidOperationException();
             }
 
-            var vrlNowyCol = new DynamicQueryCreator.Fluent.Cl_DynamicColumnCreator<T>(this, vrlPropertyInfo, vrcColumnPrefix + vrlPropertyInfo.Name.ToLower());
-            return vrlNowyCol;
+            return new DynamicQueryCreator.Fluent.Cl_DynamicColumnCreator<T>(this, vrlPropertyInfo, vrcColumnPrefix + vrlPropertyInfo.Name.ToLower());
         }
 
         public Cl_DynamicQueryCreator<T> AddUserInsertColumns()
@@ -112,8 +110,7 @@ namespace elmeTia.Utilities.DynamicQueryCreator
 
         public Cl_DynamicQueryBuilder<T> GetDynamicQuery()
         {
-            var vrlQueryBuilder = new Cl_DynamicQueryBuilder<T>(this, vrcCustomUser);
-            return vrlQueryBuilder;
+            return new Cl_DynamicQueryBuilder<T>(this, vrcCustomUser);
         }
         #endregion
     }

@@ -41,8 +41,7 @@ public class Cl_ProgramRegistration
 
 	public bool CanRegister()
 	{
-		Cl_DatabaseManager databaseManager = new Cl_DatabaseManager();
-		return databaseManager.IsTableExists("tb_pre_ProgramRegistration");
+		return new Cl_DatabaseManager().IsTableExists("tb_pre_ProgramRegistration");
 	}
 
 	private string GetApplicationFrameVersion()

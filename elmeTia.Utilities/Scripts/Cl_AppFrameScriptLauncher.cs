@@ -21,7 +21,7 @@ public class Cl_AppFrameScriptLauncher
 
 	public void ExecuteAppFrameScripts()
 	{
-		I_ScriptList scriptList = GetScriptLists().SingleOrDefault((I_ScriptList x) => x.SystemTypes.Contains(vrcSystemType));
+		I_ScriptList scriptList = GetScriptLists().SingleOrDefault(x => x.SystemTypes.Contains(vrcSystemType));
 		if (scriptList == null)
 		{
 			throw new ArgumentException("Nie można załadować skryptów dla podanego systemu.");

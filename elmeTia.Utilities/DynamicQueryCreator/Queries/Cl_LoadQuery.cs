@@ -54,7 +54,7 @@ namespace elmeTia.Utilities.DynamicQueryCreator.Queries
 
         public Cl_LoadQuery<T> Where<U>(Expression<Func<T, U>> vrpFieldSelector, U vrpObject)
         {
-            var vrlMember = (Expression)vrpFieldSelector;
+            Expression vrlMember = vrpFieldSelector;
 
             if (vrlMember is LambdaExpression let)
                 vrlMember = let.Body;
@@ -75,7 +75,7 @@ namespace elmeTia.Utilities.DynamicQueryCreator.Queries
 
         public Cl_LoadQuery<T> Where<U>(Expression<Func<T, U>> vrpFieldSelector, IEnumerable<U> vrpObjects)
         {
-            var vrlMember = (Expression)vrpFieldSelector;
+            Expression vrlMember = vrpFieldSelector;
 
             if (vrlMember is LambdaExpression let)
                 vrlMember = let.Body;
@@ -96,7 +96,7 @@ namespace elmeTia.Utilities.DynamicQueryCreator.Queries
 
         public Cl_LoadQuery<T> Except<U>(Expression<Func<T, U>> vrpFieldSelector, IEnumerable<U> vrpObjects)
         {
-            var vrlMember = (Expression)vrpFieldSelector;
+            Expression vrlMember = vrpFieldSelector;
 
             if (vrlMember is LambdaExpression let)
                 vrlMember = let.Body;

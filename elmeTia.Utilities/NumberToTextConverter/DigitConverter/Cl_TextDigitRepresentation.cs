@@ -20,9 +20,7 @@ namespace elmeTia.Utilities.NumberToTextConverter.DigitConverter
             // w przypadku braku ułamka x % 1 == 0
             int vrlDigit = (int)(vrlDigitPower * (vrpNumber % 1));
 
-            var vrlConversionAlghoritm = new Cl_NumberToTextConverter();
-
-            return vrlConversionAlghoritm.Convert(vrlDigit, vrpRepresentationOfNumbers); 
+            return new Cl_NumberToTextConverter().Convert(vrlDigit, vrpRepresentationOfNumbers);
         }
     }
 }

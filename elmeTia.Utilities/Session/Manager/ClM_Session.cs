@@ -34,29 +34,22 @@ namespace elmeTia.Utilities.Session.Manager
 
         public ClE_Session GetSession(Guid vrpGuid, int vrpUserId, int vrpProgramId)
         {
-            ClE_Session vrcSession = vrcConnection.QueryFirstOrDefault<ClE_Session>("sp_sys_SessionByGuidGet", new { Se_Guid = vrpGuid, Se_Us_Id = vrpUserId, Se_Prid = vrpProgramId }, commandType: CommandType.StoredProcedure);
-
-            return vrcSession;
+            return vrcConnection.QueryFirstOrDefault<ClE_Session>("sp_sys_SessionByGuidGet", new { Se_Guid = vrpGuid, Se_Us_Id = vrpUserId, Se_Prid = vrpProgramId }, commandType: CommandType.StoredProcedure);
         }
 
         public ClE_Session GetSession(int vrpUserId, string vrpComputer, int vrpProgramId)
         {
-            ClE_Session vrcSession = vrcConnection.QueryFirstOrDefault<ClE_Session>("sp_sys_SessionByMachineNameGet", new { Se_Machinename = vrpComputer, Se_Us_Id = vrpUserId, Se_Prid = vrpProgramId }, commandType: CommandType.StoredProcedure);
-
-            return vrcSession;
+            return vrcConnection.QueryFirstOrDefault<ClE_Session>("sp_sys_SessionByMachineNameGet", new { Se_Machinename = vrpComputer, Se_Us_Id = vrpUserId, Se_Prid = vrpProgramId }, commandType: CommandType.StoredProcedure);
         }
 
         public int GetActiveSessionsCount (int vrpProgramId)
         {
-            int vrValue = vrcConnection.ExecuteScalar<int>("sp_sys_ActiveSessionsCountGet", new { Se_Prid = vrpProgramId }, commandType: CommandType.StoredProcedure);
-            return vrValue;
+            return vrcConnection.ExecuteScalar<int>("sp_sys_ActiveSessionsCountGet", new { Se_Prid = vrpProgramId }, commandType: CommandType.StoredProcedure);
         }
 
         public Guid SaveSession (int vrpUserId, string vrpUserName, int vrpProgramId)
         {
-            Guid vrSessionGuid;
-            
-            vrSessionGuid = Guid.Parse(Convert.ToString(vrcConnection.ExecuteScalar("sp_sys_SessionSave", new
+            return Guid.Parse(Convert.ToString(vrcConnection.ExecuteScalar("sp_sys_SessionSave", new
             {
                 Se_Us_Id = vrpUserId,
                 Se_Usname = vrpUserName,
@@ -64,8 +57,6 @@ namespace elmeTia.Utilities.Session.Manager
                 Se_Machinename = Cl_WorkstationGetter.GetWorkstationName(),
                 Se_Prid = vrpProgramId
             }, commandType: CommandType.StoredProcedure)));
-
-            return vrSessionGuid;
         }
     }
 }

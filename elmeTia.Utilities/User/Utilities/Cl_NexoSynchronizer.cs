@@ -8,8 +8,7 @@ namespace elmeTia.Utilities.User.Utilities
     {
         public void SynchronizeUsers()
         {
-            var Class = new ClM_ElmeTiaUser();
-            Class.SynchronizeUsers(E_SystemType.Nexo);
+            new ClM_ElmeTiaUser().SynchronizeUsers(E_SystemType.Nexo);
         }
     }
 }

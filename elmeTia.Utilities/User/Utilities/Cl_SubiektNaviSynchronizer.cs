@@ -13,8 +13,7 @@ namespace elmeTia.Utilities.User.Utilities
         }
         public void SynchronizeUsers()
         {
-            var Class = new ClM_ElmeTiaUser();
-            Class.SynchronizeUsers(this.vrcSystemType);
+            new ClM_ElmeTiaUser().SynchronizeUsers(this.vrcSystemType);
         }
     }
 }
