@@ -14,13 +14,13 @@ namespace elmeTia.Utilities.Parameter.Entity
     /// </summary>
     public ClE_Parameter()
     {
-      Level = 1;
+      LevelEnum = E_ParameterLevel.UserEditable;
     }
 
     /// <summary>
     /// Tworzy nową instancję <see cref="ClE_Parameter"/>.
     /// </summary>
-    public ClE_Parameter(string vrpName, string vrpValue, string vrpDescription, int vrpProgramId, byte vrpType, byte vrpLevel = 1, Byte? vrpValueType = null, string vrpValidationRule = null)
+    public ClE_Parameter(string vrpName, string vrpValue, string vrpDescription, int vrpProgramId, byte vrpType, byte vrpLevel = (byte)E_ParameterLevel.UserEditable, Byte? vrpValueType = null, string vrpValidationRule = null)
     {
       Name = vrpName;
       DefaultValue = vrpValue;
